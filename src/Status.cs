@@ -32,6 +32,7 @@ public class Status
 	public const int cOG3Num = 52;
 	public const int cOG3GameNum = 40;
 	public const int cOG3UtageMax = 10;
+	public const int cUtageOG3Max = cOG3UtageMax;
 	public const int cUtageMax = 999;
 	public const int cLuckyPoint = 10;
 
@@ -290,6 +291,16 @@ public class Status
 	{
 		popup = 0,
 		interstitial = 1,
+	}
+	public enum eAd
+	{
+		eCross = eSpotID.interstitial,
+		eRectangle = eSpotID.popup,
+	}
+	public enum eAddAd
+	{
+		eStartMovie = eSpotID_add.popup,
+		eEndMovie = eSpotID_add.interstitial,
 	}
 
 	public enum eAdType

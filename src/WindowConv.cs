@@ -12,6 +12,16 @@ public class WindowConv : MonoBehaviour
 	private Tex[] m_TObjWindow;					//描画オブジェのポインタ配列
 	
 	private int m_Length;						//配列の長さ(int型)
+
+	/// <summary>
+	/// Lengths passed to init for the title's windows: the transfer window's last piece lands on
+	/// its buttons 690 below its head, the dialog's 240 below.
+	/// </summary>
+	public enum eTex
+	{
+		trans = 13,
+		normal = 5,
+	}
 	
 	/// <summary>
 	/// 初期化処理

@@ -281,7 +281,7 @@ public class flowGame : MonoBehaviour
 			return;
 		}
 		//ゲーム終了処理の間は、入力を受け付けない。
-		if(Status.getEnd() != Status.eUtageEnd.eNone)
+		if(Status.getEnd() != Status.eUtageEnd.eNon)
 		{
 			return;
 		}
@@ -478,7 +478,7 @@ public class flowGame : MonoBehaviour
 				//再配置のための準備をする。
 				for (int i = 0; i < Status.cUtageOG3Max; i++)
 				{
-					if(Status.getOG3Status(i) == Status.eOG3Status.eNone)
+					if(Status.getOG3Status(i) == Status.eOG3Status.eNormal)
 					{
 						Status.setOG3Status(i,Status.eOG3Status.eMove);
 					}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using mt;
 
 /// <summary>
 /// Shop screen. Coins raise the level of four items, and the coin plate eases from the old balance
@@ -292,9 +291,8 @@ public class flowShop : MonoBehaviour {
 
 		m_PObjCoin.setNumber( Status.getCoin() );
 		
-		int i;
 		int cap_i = Status.getCoin();
-		for ( i = 0 ; i < cItemNum ; ++i ) {
+		for ( int i = 0 ; i < cItemNum ; ++i ) {
 			// A maxed item gets texture 1 and no price. Otherwise, an unaffordable item gets the
 			// fade cover and stops taking input.
 			if ( Status.getItemLevel( ( Status.eItem )( i ) ) == Status.cItemLevelMax[i] ) {

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine's Resources (not the engine).
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+    }
+}
