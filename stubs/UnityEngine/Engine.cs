@@ -178,27 +178,36 @@ namespace UnityEngine
         /// <summary>Calls the named method if the object's type (or a base) declares it; its result, or null.</summary>
         internal static object Call(object target, string method, object arg, bool optional = false)
         {
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (MethodInfo m in Methods(target.GetType(), method))
             {
-                foreach (MethodInfo m in t.GetMethods(cAll | BindingFlags.DeclaredOnly))
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg)) continue;
+                try
                 {
-                    if (m.Name != method) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length > 1 || (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg))) continue;
-                    try
-                    {
-                        return m.Invoke(target, ps.Length == 1 ? new[] { arg } : null);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        // As in the engine, an exception in a message is logged and the frame goes on.
-                        Debug.LogException(e.InnerException);
-                        return null;
-                    }
+                    return m.Invoke(target, ps.Length == 1 ? new[] { arg } : null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    // As in the engine, an exception in a message is logged and the frame goes on.
+                    Debug.LogException(e.InnerException);
+                    return null;
                 }
             }
             if (!optional) Debug.LogError(target.GetType().Name + " has no method " + method);
             return null;
+        }
+
+        private static readonly Dictionary<(Type, string), List<MethodInfo>> s_Methods = new Dictionary<(Type, string), List<MethodInfo>>();
+
+        /// <summary>The methods of that name, with at most one parameter, most derived first.</summary>
+        private static List<MethodInfo> Methods(Type type, string method)
+        {
+            if (s_Methods.TryGetValue((type, method), out List<MethodInfo> found)) return found;
+            found = new List<MethodInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(cAll | BindingFlags.DeclaredOnly))
+                    if (m.Name == method && m.GetParameters().Length <= 1) found.Add(m);
+            return s_Methods[(type, method)] = found;
         }
 
         internal static void Send(GameObject go, string method, object value)
