@@ -1467,7 +1467,7 @@ public class Status
 		{//アイテム
 			idx = 0;
 			val = Decode(10000, 3, tmpChar, idx);
-			DecodeMulti(ref m_ItemLevel, 4, val);
+			DecodeMulti(ref m_ItemLevel, 4, val, isSave);
 			tmpSum += val;
 		}
 		{//ハイスコア
@@ -1496,13 +1496,13 @@ public class Status
 			idx = 20;
 			val = Decode(270000000000, 7, tmpChar, idx);
 			tmpSum += val;
-			DecodeMulti(ref m_HiTouch, 14, val);
+			DecodeMulti(ref m_HiTouch, 14, val, isSave);
 		}
 		{//ステージ
 			idx = 27;
 			val = Decode(18000000, 5, tmpChar, idx);
 			tmpSum += val;
-			DecodeMulti(ref m_HiStage, 10, val);
+			DecodeMulti(ref m_HiStage, 10, val, isSave);
 		}
 		{//コイン
 			idx = 32;
@@ -1695,7 +1695,7 @@ public class Status
 			ulong work = val & mask;
 			if(isSave)
 			{
-				data[i] = (int)work;
+				data[i] = (int)(work >> (i * bit));
 			}
 			val -= work;
 		}
