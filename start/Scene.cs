@@ -115,7 +115,10 @@ public static class Scene
 
     private static float Scale() { return Math.Min(Screen.width / 640f, Screen.height / 1136f); }
 
-    /// <summary>What a player sees: each visible sprite, front first, then each active InputField.</summary>
+    /// <summary>
+    /// What a player sees: each visible sprite, front first, each active InputField, then what the ads
+    /// stand-in shows (the visible inline spots and the last full-screen spot shown).
+    /// </summary>
     public static List<string> Look()
     {
         float scale = Scale();
@@ -135,6 +138,8 @@ public static class Scene
             InputField field = g.GetComponent<InputField>();
             if (field != null) lines.Add(string.Format("input {0}: \"{1}\"", g.name, field.text));
         }
+        foreach (string spot in IMobileSdkAdsUnityPlugin.VisibleInline) lines.Add("ad " + spot);
+        if (IMobileSdkAdsUnityPlugin.LastFullScreen != null) lines.Add("ad last full screen " + IMobileSdkAdsUnityPlugin.LastFullScreen);
         return lines;
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine's immediate-mode GUI (not the engine): nothing is drawn, so no
-// button is ever pressed.
+// Stand-in for the Unity engine's immediate-mode GUI (not the engine): nothing is drawn; the host
+// presses a button by its text.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyle
@@ -22,7 +24,11 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        private static readonly HashSet<string> s_Pressed = new HashSet<string>();
+
+        /// <summary>The host presses the button with this text: the next Button call drawing it answers true.</summary>
+        public static void FeedPress(string text) { s_Pressed.Add(text); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return s_Pressed.Remove(text); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
     }
