@@ -384,6 +384,7 @@ public class flowShop : MonoBehaviour {
 
 					Status.subCoin( cost );
 					Status.addItemLevel( ( Status.eItem )( btn ) );
+					Status.save();
 					m_SObjRequire[btn].resetNumber();
 					m_SObjRequire[btn].setNumber( Status.getItemPrice( ( Status.eItem )( btn ) ) , true , 0 );
 					m_SObjLevel[btn].setNumber( Status.getItemLevel( ( Status.eItem )( btn ) ) + 1 , true , 0 );

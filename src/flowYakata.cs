@@ -785,7 +785,7 @@ public class flowYakata : MonoBehaviour {
 			for( int i = 0;i < 4;i++ ) {
 				m_TObjOG3[ i + 4 ].setTexId( m_TObjOG3[ i ].getTexId() );
 				m_TObjOG3[ i + 4 ].setVisible( true );
-				m_TObjOG3[ i + 4 ].setUpdateEnable( true );
+				m_TObjOG3[ i + 4 ].setUpdateEnable( Status.isOpenOG3( m_Page * cOG3Num + i ) );
 				m_TObjOG3[ i ].setVisible( false );
 			}
 		}else {

@@ -9,7 +9,8 @@ using UnityEngine.UI;
 /// What the editor would hold, built in code: the scene objects (the Flow object, "objCurtain" and
 /// "SoundManager") and, for every component field the project's scripts name, a prefab, recursively.
 /// Art and sound are blank placeholders: each Tex gets 100x100 sprites named
-/// &lt;component&gt;.&lt;field&gt;[&lt;index&gt;], each AudioSource a silent second.
+/// &lt;component&gt;.&lt;field&gt;[&lt;index&gt;], each AudioSource a silent second, each CmtAEController's
+/// animation data an empty AEData (no frames, no sprites).
 /// </summary>
 public static class Scene
 {
@@ -72,6 +73,7 @@ public static class Scene
         if (type == typeof(Curtain)) return s_Curtain;
         if (type == typeof(Sound)) return s_Sound;
         if (type == typeof(GameObject) && label == "flowTitle.m_PreInputField") return InputCanvas();
+        if (type == typeof(TextAsset) && label == "CmtAEController.m_aeData") return new TextAsset(new prironor.ae.AEData().Serialize());
         if (typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract) return Prefab(type, label);
         return null;
     }
