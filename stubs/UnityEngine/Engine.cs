@@ -37,6 +37,7 @@ namespace UnityEngine
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
+            Levels.Reset();
             PlayerPrefs.Reload();
         }
 
@@ -53,6 +54,7 @@ namespace UnityEngine
         {
             Time.BeginFrame();
             Input.BeginFrame();
+            Levels.Switch();
             StartPending();
             foreach (MonoBehaviour b in Live()) if (b.m_Started) Call(b, "Update", null, true);
             RunInvokes();

@@ -43,7 +43,7 @@ namespace UnityEngine
         /// <summary>Destroys at the end of the frame, or t seconds later.</summary>
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
+        public static void DontDestroyOnLoad(Object obj) { Levels.Keep(obj); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type)
@@ -106,6 +106,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform)) return m_Transform as RectTransform ?? (m_Transform = RectTransform.Replace(m_Transform));
             Component c = Engine.Create(type, this);
             Engine.Awaken(c);
             return c;

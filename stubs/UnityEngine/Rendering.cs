@@ -67,6 +67,8 @@ namespace UnityEngine
         public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
+        public bool castShadows { get; set; }
+        public bool receiveShadows { get; set; }
         public Material material { get { return m_Material; } set { m_Material = value; } }
         public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
         public Material[] materials { get { return m_Material == null ? new Material[0] : new[] { m_Material }; } set { m_Material = value.Length > 0 ? value[0] : null; } }

@@ -183,6 +183,9 @@ namespace UnityEngine
         public static void Quit() { Engine.Quit(); }
         /// <summary>Reported to the host.</summary>
         public static void OpenURL(string url) { Engine.OpenURL(url); }
+        /// <summary>Switches at the start of the next frame to the scene the host registered with Levels.Register.</summary>
+        public static void LoadLevel(string name) { Levels.Load(name); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Levels.Load(name); }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
