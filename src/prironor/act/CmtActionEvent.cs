@@ -188,6 +188,7 @@ namespace prironor.act{
 		/// <param name="command">Command.</param>
 		public CmtActionCommand(Action command)
 		{
+			this.m_type = eActionType.COMMAND;
 			this.m_command = command;
 		}
 
@@ -198,6 +199,7 @@ namespace prironor.act{
 		/// <param name="args">Arguments.</param>
 		public CmtActionCommand(Action<object[]> command, object[] args)
 		{
+			this.m_type = eActionType.COMMAND;
 			this.m_commandArgs = command;
 			this.m_args = args;
 		}

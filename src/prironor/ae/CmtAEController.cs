@@ -369,6 +369,8 @@ namespace prironor.ae
                 // m_frameEnd when that is positive.
                 if ( m_playbackPos <= 0 && m_timeScale < 0 )
                 {
+                    // A reverse loop restarts at the last frame, less its overshoot past frame 0.
+                    duration += m_AEData.frameNum - 1;
                     m_playbackPos = 0;
                     bReset = true;
                 }
@@ -383,6 +385,8 @@ namespace prironor.ae
 					else
 					if( m_frameEnd > 0 && m_playbackPos >= m_frameEnd )
 					{
+						// A loop over given frames restarts at the start frame plus the overshoot.
+						duration = m_frameStart + m_playbackPos - m_frameEnd;
 						m_playbackPos = m_frameEnd;
 						bReset = true;
 					}

@@ -71,6 +71,7 @@ namespace prironor.audio {
 				m_audioSource2D[0] = new GameObject("AudioSource", typeof(AudioSource)).GetComponent<AudioSource>();
 				m_audioSource2D[0].transform.parent = transform;
 				m_audioSource2D[0].transform.localPosition = Vector3.zero;
+				m_freeSource2D = new bool[] { true };
 			}
 
 			// SetVolume is static and works on m_instance, so it must run after the registration
