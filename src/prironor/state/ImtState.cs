@@ -1,15 +1,10 @@
 namespace prironor.state
 {
 	/// <summary>
-	/// What a state machine switches to: a state that starts, runs each frame and ends.
+	/// What a state machine switches to; each machine casts it back to its own kind of state.
 	/// </summary>
 	public interface ImtState
 	{
-		int Id { get; }
-		void Start();
-		void Run();
-		void End();
-		bool IsEnd();
 	}
 
 	/// <summary>
@@ -18,11 +13,7 @@ namespace prironor.state
 	/// </summary>
 	public interface ImtStateMachine
 	{
-		void SwitchState(ImtState state);
-		ImtState GetNextState();
-		void SetFlag(string flag);
 		bool CheckFlag(string flag);
-		void SetTrigger(string name);
 		bool CheckTrigger(string trigger);
 	}
 }
