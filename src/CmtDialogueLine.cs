@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using prironor.io;
-using prironor.audio;
 
 /// <summary>
 /// One dialogue entry; CmtDialogue.StartDialogue calls Start on the first one.

@@ -54,23 +54,23 @@ public class CmtJSONParser {
 
 	#region Protected Methods
 
-	protected static object[] ParseToArray( JSONNode arrayNode, Type type )
+	protected static Array ParseToArray( JSONNode arrayNode, Type type )
 	{
-		object[] ret = new object[arrayNode.Count];
+		Array ret = Array.CreateInstance(type.GetElementType(), arrayNode.Count);
 
-        if (type.IsClass)
+        if (type.GetElementType().IsClass && !type.GetElementType().IsSealed)
         {
             
             for (int i = 0; i < arrayNode.Count; ++i)
             {
-                ret[i] = ParseToObject(arrayNode[i], type.GetElementType());
+                ret.SetValue(ParseToObject(arrayNode[i], type.GetElementType()), i);
             }
         }
         else
         {
             for (int i = 0; i < arrayNode.Count; ++i)
             {
-                ret[i] = ParseToValue(arrayNode[i], type.GetElementType());
+                ret.SetValue(ParseToValue(arrayNode[i], type.GetElementType()), i);
             }
         }
 

@@ -86,6 +86,10 @@ public class CmtMath {
 		} else if( hInput < 6 ) {
 			color = new Color( c, 0, x );
 		}
+		// c is the chroma alone: v - c lifts each channel to the colour's value.
+		if( h >= 0 ) {
+			color = new Color( color.r + v - c, color.g + v - c, color.b + v - c );
+		}
 
 		return color;
 	}

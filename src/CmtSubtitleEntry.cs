@@ -2,7 +2,6 @@ using System.Text;
 
 using UnityEngine;
 
-using prironor.io;
 
 public class CmtSubtitleEntry
 {

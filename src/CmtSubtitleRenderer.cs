@@ -1,4 +1,3 @@
-using prironor.io;
 
 using System.Collections.Generic;
 
