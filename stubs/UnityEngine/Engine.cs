@@ -428,9 +428,19 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsNotSerialized || f.IsLiteral) continue;
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!engine && !Serializable(f.FieldType)) continue;
-                    f.SetValue(to, CloneData(f.GetValue(from), map, engine));
+                    f.SetValue(to, CloneData(f.GetValue(from) ?? (engine ? null : Unset(f.FieldType)), map, engine));
                 }
             }
+        }
+
+        /// <summary>What the engine's serializer makes of a field left null: an empty text, array or list, a new serializable object.</summary>
+        private static object Unset(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) return null;
+            if (t.GetConstructor(cAll, null, Type.EmptyTypes, null) == null) return null;
+            return Activator.CreateInstance(t, true);
         }
 
         private static bool Serializable(Type t)
