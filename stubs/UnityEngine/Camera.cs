@@ -3,6 +3,14 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
+        private float m_Aspect = -1f;
+
+        /// <summary>Half the height of the view in world units.</summary>
+        public float orthographicSize { get; set; } = 5f;
+
+        /// <summary>Width over height: the screen's until it is set, as in the engine.</summary>
+        public float aspect { get { return m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height; } set { m_Aspect = value; } }
+
         /// <summary>The first enabled camera on an active scene object tagged "MainCamera", as in the engine.</summary>
         public static Camera main
         {

@@ -76,6 +76,9 @@ namespace UnityEngine
 
         /// <summary>The world box of what it draws.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+        private MaterialPropertyBlock m_PropertyBlock;
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { m_PropertyBlock = properties; }
     }
 
     public class SpriteRenderer : Renderer

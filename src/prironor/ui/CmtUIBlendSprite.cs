@@ -36,6 +36,23 @@ namespace prironor.ui
 
                 eColorBlendMode blendMode = m_blendOptions.BlendMode;
 
+                // As a container does for its children: blend the channel's colour over the
+                // incoming one, then keep the result only on the masked channels.
+                Color blend = m_color;
+                if (blendMode == eColorBlendMode.Additive)
+                {
+                    blend = color + m_color;
+                }
+                else if (blendMode == eColorBlendMode.Multiply)
+                {
+                    blend = color * m_color;
+                }
+
+                if (m_blendOptions.BlendR) outColor.r = blend.r;
+                if (m_blendOptions.BlendG) outColor.g = blend.g;
+                if (m_blendOptions.BlendB) outColor.b = blend.b;
+                if (m_blendOptions.BlendA) outColor.a = blend.a;
+
                 return outColor;
             }
         }
@@ -99,6 +116,21 @@ namespace prironor.ui
 
         protected void UpdateColors()
         {
+            Color color = m_color;
+            for (int i = 0; i < m_channels.Count; ++i)
+            {
+                color = m_channels[i].BlendColor(color);
+            }
+
+            if (m_spriteRenderer != null)
+            {
+                m_spriteRenderer.color = color;
+            }
+
+            if (m_uiImage != null)
+            {
+                m_uiImage.color = color;
+            }
         }
     }
 }

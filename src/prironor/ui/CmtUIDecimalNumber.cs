@@ -32,6 +32,7 @@ namespace prironor.ui {
         decimal afterN = decOnly % nDec;
 
         // Put number after n-th decimal.
+        m_uiSpriteDecimal[index].gameObject.SetActive(true);
         m_uiSpriteDecimal[index].SetSpriteIndex(nNumber);
 
         // Disable unnecessary decimal sprite.

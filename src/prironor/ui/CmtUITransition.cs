@@ -177,6 +177,11 @@ namespace prironor.ui
 						m_scaleStartActual = m_targetObject.transform.localScale;
 						m_positionStartActual = m_targetObject.transform.localPosition;
 					}
+					else if( m_element != null )
+					{
+						m_scaleStartActual = m_element.Scale;
+						m_positionStartActual = m_element.Position;
+					}
 				}
 
 				// Without ToEnd the end is relative: for example a start position of (10,0,0) with

@@ -22,5 +22,15 @@ namespace prironor.ui
 
 		}
 
+		/// <summary>
+		/// Steps the started transitions with the frame's delta time until each has ended.
+		/// </summary>
+		private void Update()
+		{
+			for (int i = 0; i < m_transitionList.Count; i++) {
+				m_transitionList[i].Update(Time.deltaTime);
+			}
+		}
+
 	}
 } //namespace prironor.ui

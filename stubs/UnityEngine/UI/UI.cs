@@ -17,6 +17,8 @@ namespace UnityEngine.UI
     {
         private string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public int fontSize { get; set; } = 14;
+        public float lineSpacing { get; set; } = 1f;
     }
 
     /// <summary>The text field; the host types into it.</summary>
