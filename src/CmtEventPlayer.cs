@@ -37,14 +37,20 @@ public class CmtEventPlayer : MonoBehaviour
 
     public void Play()
     {
+        m_playing = true;
+        m_paused = false;
     }
 
     public void Pause()
     {
+        m_paused = true;
     }
 
     public void Stop()
     {
+        m_playing = false;
+        m_paused = false;
+        m_playbackPos = 0.0f;
     }
 
 }

@@ -6,9 +6,10 @@ using System.Collections.Generic;
 /// </summary>
 public class CmtEventQueue
 {
-    public List<CmtEventLayer> m_eventLayer;
+    public List<CmtEventLayer> m_eventLayer = new List<CmtEventLayer>();
 
     public void AddLayer(CmtEventLayer layer)
     {
+        m_eventLayer.Add(layer);
     }
 }

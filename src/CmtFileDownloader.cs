@@ -89,9 +89,20 @@ public class CmtFileDownloader : MonoBehaviour
     {
         StartCoroutine(CoDownload(url, callback));
     }
+    /// <summary>
+    /// Saves what was fetched to the file localPath, unless the request failed, before the callback.
+    /// </summary>
     public void Download(string url, string localPath, System.Action<WWW> callback)
     {
-
+        StartCoroutine(CoDownload(url, www =>
+        {
+            if (www.error == null)
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(localPath)));
+                System.IO.File.WriteAllBytes(localPath, www.bytes);
+            }
+            callback(www);
+        }));
     }
     //---------------------------------------------------------------------
     //----------------------INTERNAL IENUMERATOR----------------------------

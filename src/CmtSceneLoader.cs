@@ -32,7 +32,10 @@ public class CmtSceneLoader : MonoBehaviour {
     // Update is called once per frame
     void Update () 
     {
-	
+        if (m_loading && m_loadOp != null && m_loadOp.isDone)
+        {
+            OnLoadDone();
+        }
 	}
 
     /// <summary>
