@@ -156,8 +156,11 @@ public class RoundTests
 		Round.Lineup();
 		Round.Until(() => Status.getEnd() == Status.eUtageEnd.eMiss);
 		Assert.Equal(0f, Status.getTime());
+		var field = Round.Shown("flowGame.m_TexOG3").ToDictionary(c => c.id);
 		Engine.Run(0.5f);
-		Assert.All(Round.Shown("flowGame.m_TexOG3"), c => Assert.True(Math.Abs(c.x) > 320 || Math.Abs(c.y) > 568));
+		Assert.All(Round.Shown("flowGame.m_TexOG3"), c => Assert.True(Math.Pow(c.x - field[c.id].x, 2) + Math.Pow(c.y - field[c.id].y, 2) > 500 * 500));
+		Engine.Run(0.6f);
+		Assert.Empty(Round.Shown("flowGame.m_TexOG3"));
 		Round.Until(() => GameHost.Sprites().Contains("Join.m_TexResultText[1]"));
 		Round.Until(() => GameHost.Sprites().Contains("flowResult.m_TexWinTitle[0]"));
 		Assert.Equal(300, Status.getGameCoin());
