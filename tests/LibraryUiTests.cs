@@ -280,6 +280,48 @@ public class LibraryUiTests
 	}
 
 	[Fact]
+	public void ConsolePrintsPooledLinesWithTypewriterTimingAndTheyExpire()
+	{
+		Engine.Reset();
+		GameObject line = Engine.NewPrefab("line");
+		CmtUIText text = Part<CmtUIText>(line, "text", typeof(TextMesh));
+		text.GetComponent<TextMesh>().characterSize = 20f;
+		CmtUIConsoleText consoleText = line.AddComponent<CmtUIConsoleText>();
+		Set(Set(consoleText, "m_uiText", text), "m_bAutoHide", true);
+		Set(consoleText, "m_hideTransition", new CmtUITransition { Type = eUITransitionType.COLOR, ColorStart = Color.white, ColorEnd = Color.clear, Duration = 0.2f });
+		GameObject prefab = Engine.NewPrefab("console");
+		CmtUIConsole console = prefab.AddComponent<CmtUIConsole>();
+		console.m_textPrefab = consoleText;
+		console.m_maxMessages = 5;
+		console.m_printSpeed = 50f;
+		console.m_showTime = 1f;
+		console.m_maxWidth = 10;
+		console = Object.Instantiate(console);
+		string Line(int i) { return console.transform.GetChild(i).Find("text").GetComponent<TextMesh>().text; }
+
+		console.PrintText("hello");
+		Engine.Step();
+		// Typed on the call and in the frame: two frames at 50 characters a second, the cursor after them.
+		Assert.Equal("hel|", Line(0));
+		Engine.Run(0.5f);
+		Assert.Equal("hello", Line(0));
+		console.PrintText("hello world");
+		Engine.Run(0.3f);
+		// Broken at ten with the marker; the older line moved up by the new one's two lines of 20.
+		Assert.Equal(2, console.transform.childCount);
+		Assert.Equal("hello wor$ld", Line(1));
+		Assert.Equal(40f, console.transform.GetChild(0).localPosition.y);
+
+		// Each hides a second after it was printed and its hide transition has played; the pool takes it back.
+		Engine.Run(0.5f);
+		Assert.Equal(1, console.transform.childCount);
+		Assert.Equal("hello wor$ld", Line(0));
+		Engine.Run(0.6f);
+		Assert.Equal(0, console.transform.childCount);
+		Object.DestroyImmediate(CmtObjectManager.Instance.gameObject);
+	}
+
+	[Fact]
 	public void LayoutFitsTheCameraWhenItsAspectChangesAndScalesToTheParentRect()
 	{
 		Engine.Reset();
