@@ -394,6 +394,12 @@ namespace UnityEngine
             go.layer = original.layer;
             go.tag = original.tag;
             map[original] = go;
+            if (original.transform is RectTransform rect)
+            {
+                RectTransform copy = go.AddComponent<RectTransform>();
+                copy.sizeDelta = rect.sizeDelta;
+                copy.pivot = rect.pivot;
+            }
             map[original.transform] = go.transform;
             go.transform.localPosition = original.transform.localPosition;
             go.transform.localRotation = original.transform.localRotation;

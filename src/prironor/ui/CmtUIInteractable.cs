@@ -7,9 +7,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using mt.math;
 using prironor.ui;
-using mt.input;
 namespace prironor.ui
 {
 	/// <summary>

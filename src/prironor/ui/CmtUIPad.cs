@@ -43,6 +43,10 @@ namespace prironor.ui
 				m_vecPrevPos = m_vecInputPos;
 				m_vecInputPos = vecRelPos;
 				m_dragDist += Vector2.Distance(m_vecInputPos,m_vecPrevPos);
+				if(m_bScrollLock && Vector2.Distance(m_vecTouchStart,m_vecInputPos) > m_minOffset)
+				{
+					m_bScrollLock = false;
+				}
 			}
 			
 			base.Run();

@@ -102,6 +102,16 @@ namespace prironor.ui
 			SetToggleState(m_initialToggleState);
 		}
 
+		public override void Run()
+		{
+			base.Run();
+			// The current side's transitions are stepped as the button steps its state's.
+			if (m_uiToggleStateCurrent != null)
+			{
+				m_uiToggleStateCurrent.Update(Time.deltaTime);
+			}
+		}
+
 		public void SetToggleState(eUIToggleState toggleState)
 		{
 			if (!m_initialized) {
