@@ -4,13 +4,10 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -25,8 +22,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool playOnAwake { get; set; }
         public float time { get { return m_Playing ? Time.time - m_StartTime : 0f; } }
 
         public bool isPlaying
@@ -37,11 +32,5 @@ namespace UnityEngine
         public void Play() { if (m_Clip == null) return; m_Playing = true; m_StartTime = Time.time; }
         public void Stop() { m_Playing = false; }
         public void Pause() { m_Playing = false; }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         private static readonly List<GameObject> s_Scene = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        private static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> s_Invokes = new List<(MonoBehaviour, string, float, float)>();
         private static readonly List<(Object obj, float at)> s_Doomed = new List<(Object, float)>();
         private const BindingFlags cAll = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -31,7 +30,6 @@ namespace UnityEngine
             s_Scene.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
-            s_Invokes.Clear();
             s_Doomed.Clear();
             UrlOpened = null;
             QuitRequested = false;
@@ -57,7 +55,6 @@ namespace UnityEngine
             Levels.Switch();
             StartPending();
             foreach (MonoBehaviour b in Live()) if (b.m_Started) Call(b, "Update", null, true);
-            RunInvokes();
             RunCoroutines(false);
             StartPending();
             foreach (MonoBehaviour b in Live()) if (b.m_Started) Call(b, "LateUpdate", null, true);
@@ -217,7 +214,7 @@ namespace UnityEngine
             foreach (Component c in go.m_Components.ToList()) if (c is MonoBehaviour) Call(c, method, value, true);
         }
 
-        // ---------------------------------------------------------------- coroutines and invokes
+        // ---------------------------------------------------------------- coroutines
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -279,33 +276,6 @@ namespace UnityEngine
             Finish(co);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add((owner, method, Time.time + time, repeat));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Any(i => i.owner == owner && i.method == method);
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (var inv in s_Invokes.ToList())
-            {
-                if (inv.at > Time.time || !s_Invokes.Contains(inv)) continue;
-                s_Invokes.Remove(inv);
-                if (inv.owner.m_Destroyed) continue;
-                if (inv.repeat > 0f) s_Invokes.Add((inv.owner, inv.method, inv.at + inv.repeat, inv.repeat));
-                Call(inv.owner, inv.method, null);
-            }
-        }
-
         // ---------------------------------------------------------------- destroy
 
         internal static void Destroy(Object obj, float t)
@@ -342,7 +312,6 @@ namespace UnityEngine
             {
                 Disable(b);
                 StopCoroutines(b);
-                CancelInvoke(b, null);
                 if (b.m_Awoken) Call(b, "OnDestroy", null, true);
                 s_Behaviours.Remove(b);
             }

@@ -41,22 +41,7 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
-    public class Material : Object
-    {
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public int renderQueue { get; set; }
-    }
+    public class Material : Object { }
 
     public class Renderer : Component
     {
@@ -64,15 +49,9 @@ namespace UnityEngine
         private Material m_Material;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public bool castShadows { get; set; }
         public bool receiveShadows { get; set; }
         public Material material { get { return m_Material; } set { m_Material = value; } }
-        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-        public Material[] materials { get { return m_Material == null ? new Material[0] : new[] { m_Material }; } set { m_Material = value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 
         /// <summary>The world box of what it draws.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -88,8 +67,6 @@ namespace UnityEngine
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         /// <summary>The sprite's size times the transform's scale, one pixel a unit for the host's sprites.</summary>
         public override Bounds bounds
@@ -126,7 +103,6 @@ namespace UnityEngine
         public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
         public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
-        public int vertexCount { get { return m_Vertices.Length; } }
         public Bounds bounds { get; private set; }
 
         public void Clear() { m_Vertices = new Vector3[0]; m_Uv = new Vector2[0]; m_Colors = new Color[0]; m_Triangles = new int[0]; }
@@ -138,7 +114,6 @@ namespace UnityEngine
             foreach (Vector3 v in m_Vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             bounds = new Bounds((min + max) * 0.5f, max - min);
         }
-        public void MarkDynamic() { }
     }
 }
 

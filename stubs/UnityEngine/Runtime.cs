@@ -11,12 +11,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -34,7 +30,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get { return position; } }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -102,8 +97,6 @@ namespace UnityEngine
         public static Touch[] touches { get { return s_Touches.ToArray(); } }
         public static int touchCount { get { return s_Touches.Count; } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && Finger0()?.phase == TouchPhase.Began; }
@@ -115,42 +108,28 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
         public static bool GetButtonUp(string name) { return name == "Fire1" && GetMouseButtonUp(0); }
-        public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-        public static bool anyKeyDown { get { return s_Down.Count > 0 || GetMouseButtonDown(0); } }
-        public static float GetAxis(string name) { return 0f; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
+        None = 0, Escape = 27, Alpha0 = 48, Alpha1, Alpha2, A = 97, Keypad0 = 256
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
-        public static float dpi { get; set; } = 326f;
         public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class QualitySettings
@@ -170,14 +149,10 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string dataPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "Data");
         public static string persistentDataPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "save");
         public static string streamingAssetsPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "StreamingAssets");
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-        public static string version { get { return "1.0"; } }
 
         /// <summary>Reported to the host, which stops.</summary>
         public static void Quit() { Engine.Quit(); }
@@ -188,25 +163,17 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string name) { return Levels.Load(name); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     /// <summary>Writes to standard error.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Error.WriteLine("warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Console.Error.WriteLine("exception: " + e); }
-        public static void Assert(bool condition, object message = null) { if (!condition) LogError("assertion failed: " + message); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c = default(Color), float duration = 0f) { }
     }
 
     /// <summary>
@@ -259,9 +226,6 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {

@@ -26,7 +26,5 @@ namespace UnityEngine.UI
     {
         private string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int characterLimit { get; set; }
-        public bool interactable { get; set; } = true;
     }
 }
