@@ -12,16 +12,15 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void BeginFrame()
         {
-            if (frameCount > 0) { time += deltaTime; unscaledTime += Engine.FrameTime; }
+            if (frameCount > 0) time += deltaTime;
             frameCount++;
         }
-        internal static void Reset() { time = 0f; unscaledTime = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = 0f; frameCount = 0; timeScale = 1f; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -111,7 +110,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
     }
 
     public enum KeyCode
