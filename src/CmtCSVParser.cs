@@ -360,7 +360,7 @@ public class CmtCSVParser
     /// Collects key_0, key_1, ... in numbering order as they appear among the entry's headers; a
     /// gap stops the sequence, because only the next expected index is matched.
     /// </summary>
-    protected static object[] ParseToArray(CmtCSVEntry csvEntry, string key, Type type)
+    protected static Array ParseToArray(CmtCSVEntry csvEntry, string key, Type type)
     {
         int valueCnt = 0;
         string[] headers = csvEntry.GetHeaders();
@@ -376,10 +376,10 @@ public class CmtCSVParser
         }
         if (valueCnt == 0)
             return null;
-        object[] retArr = new object[valueCnt];
+        Array retArr = Array.CreateInstance(type.GetElementType(), valueCnt);
         for (int extra = 0; extra < retArr.Length; ++extra)
         {
-            retArr[extra] = csvEntry.GetValue(valueHeaders[extra], type.GetElementType());
+            retArr.SetValue(csvEntry.GetValue(valueHeaders[extra], type.GetElementType()), extra);
         }
         return retArr;
     }

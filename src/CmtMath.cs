@@ -87,9 +87,7 @@ public class CmtMath {
 			color = new Color( c, 0, x );
 		}
 		// c is the chroma alone: v - c lifts each channel to the colour's value.
-		if( h >= 0 ) {
-			color = new Color( color.r + v - c, color.g + v - c, color.b + v - c );
-		}
+		color = new Color( color.r + v - c, color.g + v - c, color.b + v - c );
 
 		return color;
 	}
@@ -173,10 +171,10 @@ public class CmtMath {
             return false;
         }
 
-        Vector3 P = plane.distance * plane.normal; // plane's position
+        Vector3 P = -plane.distance * plane.normal; // plane's position
 
         Vector3 O = ray.origin; //P_0
-        Vector3 V = O - P;
+        Vector3 V = P - O;
         float PdotN = Vector3.Dot(V, plane_normal);
 
         dist = PdotN / DdotN;

@@ -69,10 +69,8 @@ public class CmtResourceManager : MonoBehaviour, ImtLoadable
             string filename = tableContent.Entry[i].GetString(m_filenameHeader);
             string filepath = tableContent.Entry[i].GetString(m_filepathHeader);
 
-            // When both are set, the table's path is replaced by the root folder joined to the
-            // file name; the path column only decides whether that happens.
             if(filepath != null && m_rootFolder != null)
-                filepath = System.IO.Path.Combine(m_rootFolder, filename);
+                filepath = System.IO.Path.Combine(m_rootFolder, filepath);
 
             Object obj = null;
 

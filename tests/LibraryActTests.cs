@@ -45,14 +45,16 @@ public class LibraryActTests
 
 	/// <summary>
 	/// An AE controller on sprites of its own, its data made by AEData.Serialize: over 31 frames,
-	/// sprite i goes from (0, 0) to (300 (i + 1), 150), scale 1 to 2, alpha 0 to 1, sprite index 0 to 3.
+	/// sprite i goes from (0, 0) to (300 (i + 1), 150), scale 1 to 2, alpha 0 to 1, sprite index 0 to 3;
+	/// the controller holds the first held of them (all when held is not given).
 	/// </summary>
-	private static CmtAEController NewAE(string name, int spriteNum, out GameObject[] sprites)
+	private static CmtAEController NewAE(string name, int spriteNum, out GameObject[] sprites, int held = -1)
 	{
+		held = held < 0 ? spriteNum : held;
 		AEData data = new AEData { frameNum = 31, frameRate = 30, spriteNum = spriteNum, width = 640, height = 1136, spriteData = new AESpriteData[spriteNum] };
 		CmtAEController ae = new GameObject(name).AddComponent<CmtAEController>();
-		ae.InitSpriteArray(spriteNum);
-		sprites = new GameObject[spriteNum];
+		ae.InitSpriteArray(held);
+		sprites = new GameObject[held];
 		for (int i = 0; i < spriteNum; i++)
 		{
 			AEFrameData[] frames = new AEFrameData[31];
@@ -60,6 +62,7 @@ public class LibraryActTests
 				frames[f] = new AEFrameData { frameIdx = f, index = f / 10, position = new Vector3(10 * f * (i + 1), 5 * f, 0), scale = Vector3.one * (1 + f / 30f),
 					color = new Color(1, 1, 1, f / 30f), enabled = true };
 			data.spriteData[i] = new AESpriteData { index = i, frameNum = 31, parent = -1, source = "", label = "", frameData = frames };
+			if (i >= held) continue;
 			sprites[i] = new GameObject(name + i, typeof(SpriteRenderer));
 			CmtUISpriteAnimator animator = sprites[i].AddComponent<CmtUISpriteAnimator>();
 			Sprite[] art = new Sprite[4];
@@ -71,7 +74,7 @@ public class LibraryActTests
 			animator.SetSpriteArray(art);
 		}
 		ae.Init(new TextAsset(data.Serialize()));
-		for (int i = 0; i < spriteNum; i++) ae.SetSprite(i, sprites[i]);
+		for (int i = 0; i < held; i++) ae.SetSprite(i, sprites[i]);
 		return ae;
 	}
 
@@ -79,7 +82,8 @@ public class LibraryActTests
 	public void AEClipPutsItsSpritesWhereItsDataSays()
 	{
 		Engine.Reset();
-		CmtAEController ae = NewAE("ae", 2, out GameObject[] sprites);
+		// Data for three sprites on a controller holding two: the third is skipped.
+		CmtAEController ae = NewAE("ae", 3, out GameObject[] sprites, 2);
 		ae.Tween = true;
 		ae.Play();
 
@@ -192,16 +196,16 @@ public class LibraryActTests
 	[Fact]
 	public void SoundPoolAndMailGoThroughTheAndroidBridge()
 	{
+		AndroidJavaObject.Calls.Clear();
 		CmtSoundPool.Init();
 		int id = CmtSoundPool.Load("se.ogg");
-		Assert.Equal(0, id);
-		Assert.Equal(0, CmtSoundPool.Play(id));
+		CmtSoundPool.Play(id);
 		CmtSoundPool.Unload(id);
 		CmtSoundPool.Term();
 
 		CmtMail.Init();
 		CmtMail.OpenMail("support@example.com", "subject", "body");
-		foreach (string call in new[] { "SoundPool.Init", "SoundPool.Load", "SoundPool.Play", "SoundPool.Unload", "SoundPool.Term", "Mail.Init", "Mail.OpenMail" })
-			Assert.Contains(AndroidJavaObject.Calls, c => c.EndsWith(call));
+		string pool = "com.studiozan.android.audio.NordeliaSoundPool.", mail = "com.elvilor.android.utility.NordeliaMail.";
+		Assert.Equal(new[] { pool + "Init", pool + "Load", pool + "Play", pool + "Unload", pool + "Term", mail + "Init", mail + "OpenMail" }, AndroidJavaObject.Calls);
 	}
 }

@@ -23,6 +23,7 @@ public class LibraryDataTests
         public eKind kind;
         public Color color;
         [CmtCSVHeader("hp")] public int health;
+        public int[] drops;
     }
 
     public class Inner { public int a; public string b; }
@@ -66,6 +67,7 @@ public class LibraryDataTests
         Assert.Equal(("Slime", 10, 1.5f, false, eKind.Fire), (list[0].name, list[0].health, list[0].speed, list[0].boss, list[0].kind));
         Assert.Equal(("Dragon", 500, true, eKind.FireBall), (list[1].name, list[1].health, list[1].boss, list[1].kind));
         Assert.Equal(new Color(0f, 0f, 1f, 0.2f), list[1].color);
+        Assert.Equal(new[] { 4, 5 }, CmtCSVParser.ParseList<Monster>("$,drops,drops_0,drops_1\n$,x,4,5\n")[0].drops);
 
         CmtCSVObject csv = CmtCSVParser.Parse(cMonsters);
         Assert.Equal(new Vector3(1, 2, 3), csv.Entry[0].GetValue<Vector3>("pos"));
@@ -103,7 +105,16 @@ public class LibraryDataTests
         Directory.CreateDirectory(Path.Combine(Resources.Folder, "chars"));
         File.WriteAllText(Path.Combine(Resources.Folder, "chars", "hero.txt"), "HERO");
         File.WriteAllText(Path.Combine(Resources.Folder, "chars", "foe.csv"), "FOE");
+        Directory.CreateDirectory(Path.Combine(Resources.Folder, "Art", "chars"));
+        File.WriteAllText(Path.Combine(Resources.Folder, "Art", "chars", "hero.txt"), "ART HERO");
+        // The editor leaves the root folder empty, not null; a set one goes before the table's paths.
+        FieldInfo root = typeof(CmtResourceManager).GetField("m_rootFolder", BindingFlags.NonPublic | BindingFlags.Instance);
+        CmtResourceManager art = new GameObject("art").AddComponent<CmtResourceManager>();
+        root.SetValue(art, "Art");
+        art.Init(new TextAsset("$,id,file,path\n$,1,hero,chars\n"), "id", "file", "path");
+        Assert.Equal("ART HERO", art.LoadResource<TextAsset>(1).text);
         CmtResourceManager manager = new GameObject("resources").AddComponent<CmtResourceManager>();
+        root.SetValue(manager, "");
         manager.Init(new TextAsset("$,id,file,path\n$,1,hero,chars\n$,2,foe,chars\n$,3,none,chars\n"), "id", "file", "path");
 
         Listener all = new Listener();
@@ -178,9 +189,16 @@ public class LibraryDataTests
     [Fact]
     public void SmallHelpersConvertAndKeepValues()
     {
-        float h = 0, s = 0, v = 0;
-        CmtMath.RGBToHSV(new Color(1f, 0.5f, 0.25f), ref h, ref s, ref v);
-        Assert.Equal(new Color(1f, 0.5f, 0.25f), CmtMath.HSVToRGB(ref h, ref s, ref v));
+        foreach (Color c in new[] { new Color(1f, 0.5f, 0.25f), new Color(0.5f, 0.5f, 0.5f), Color.white })
+        {
+            float h = 0, s = 0, v = 0;
+            CmtMath.RGBToHSV(c, ref h, ref s, ref v);
+            Assert.Equal(c, CmtMath.HSVToRGB(ref h, ref s, ref v));
+        }
+        Ray ray = new Ray(new Vector3(0, 0, -10), Vector3.forward);
+        CmtMath.RayPlaneIntersect(ray, new Plane(Vector3.forward, Vector3.zero), out float toZero);
+        CmtMath.RayPlaneIntersect(ray, new Plane(Vector3.forward, new Vector3(0, 0, 5)), out float toFive);
+        Assert.Equal((10f, 15f), (toZero, toFive));
         Assert.Equal(3723.5f, CmtMath.ParseTime24("01:02:03.5"));
         Assert.Equal("01:02:03", CmtMath.GetTime24(3723));
         Assert.Equal(CmtColor.HexColor(10, 20, 30, 255), CmtColor.ParseColor("10,20,30"));

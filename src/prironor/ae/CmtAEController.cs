@@ -544,7 +544,7 @@ namespace prironor.ae
         {
 			m_bVisible = visible;
 
-			for( int i = 0; i < m_AEData.spriteNum; ++i )
+			for( int i = 0; i < m_AEData.spriteNum && i < m_sprite.Length; ++i )
 			{
 				if( m_sprite[ i ] != null )
 				if( m_bLockEnabled == false )
@@ -662,7 +662,7 @@ namespace prironor.ae
 				
 		    float percent = playbackPos - playback1 ;
 			
-			for( int i = 0; i < m_AEData.spriteNum; ++i )
+			for( int i = 0; i < m_AEData.spriteNum && i < m_sprite.Length; ++i )
 			{
 				if( m_bTween )
 				{
