@@ -657,6 +657,7 @@ public class Flow : MonoBehaviour {
 			}
 			break;
 		case eFlow.eOutMenuToRanking:
+			m_ad = false;
 			if (m_ObjCurtain.getStatus() == Curtain.eStatus.eCloseEnd) {
 				m_NextFlow = eFlow.eInRanking;
 				if (GetType() == ePopupType.interstitial) {

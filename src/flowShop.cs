@@ -143,10 +143,10 @@ public class flowShop : MonoBehaviour {
 			m_TObjLevel[i].setPosition( cap );
 
 			// 必要硬貨数テクスチャ作成.
-			cap.x = ( 105.0f );
+			cap.x = ( 72.0f );
 			cap.y = ( 242.5f ) - a;
 			m_SObjRequire[i] = Instantiate( m_ObjSkinNumber );
-			m_SObjRequire[i].setDigit( 5 , false );
+			m_SObjRequire[i].setDigit( 6 , false );
 			m_SObjRequire[i].setPriority( (cShopPriority)-2.0f );
 			m_SObjRequire[i].setDigitRight( true );
 			m_SObjRequire[i].setPosition( cap );

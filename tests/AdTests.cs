@@ -48,12 +48,16 @@ public class AdTests
     public void LeavingTheMenuShowsTheInterstitialOrThePopupAndTheResultsTheEndOfRunSpot()
     {
         ToMenu();
-        Program.Tap(120, 335);    // help
-        Engine.Run(3f);
-        Assert.Contains(IMobileSdkAdsUnityPlugin.LastFullScreen, new[] { "SPOT_ID_INTERSTITIAL", "SPOT_ID_POPUP" });
-
-        Program.Key("escape");
-        Engine.Run(3f);
+        // Help, then the ranking often enough that a trip leaving the wall as the last spot would show.
+        foreach (var (x, y) in new[] { (120f, 335f) }.Concat(Enumerable.Repeat((120f, 125f), 16)))
+        {
+            IMobileSdkAdsUnityPlugin.LastFullScreen = null;
+            Program.Tap(x, y);
+            Engine.Run(3f);
+            Assert.Contains(IMobileSdkAdsUnityPlugin.LastFullScreen, new[] { "SPOT_ID_INTERSTITIAL", "SPOT_ID_POPUP" });
+            Program.Key("escape");
+            Engine.Run(3f);
+        }
         Program.Tap(-40.5f, 232.5f);    // select
         Engine.Run(3f);
         Program.Tap(0, -307.5f);    // OK: a round, lost when the time runs out

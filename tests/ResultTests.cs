@@ -69,6 +69,7 @@ public class ResultTests
 		Assert.Equal("1", Round.Number(310));
 		// A tap while the coins count up shows their end value at once.
 		Round.Until(() => Round.Number(-50) != "0");
+		Assert.InRange(int.Parse(Round.Number(-50)), 1, 299);
 		Program.Tap(0, 0);
 		Assert.Equal("300", Round.Number(-50));
 
@@ -106,14 +107,15 @@ public class ResultTests
 	[Fact]
 	public void ARunThatBeatsNoRecordShowsNoMarksAndKeepsTheTables()
 	{
-		GameHost.Start();
+		GameHost.Start(Round.Save(new Dictionary<string, int> { { "OG3HiScore0", 900 }, { "OG3HiScore1", 800 }, { "OG3HiScore2", 700 }, { "OG3HiTouch0", 9 }, { "HiStage0", 5 } }));
 		Round.Enter();
+		Round.Clear();
 		Round.Lineup();
-		Round.Until(() => GameHost.Sprites().Contains("flowResult.m_TexBtn[1]"));
-		Assert.Equal("0", Round.Number(-50));
+		Assert.True(Round.Until(() => GameHost.Sprites().Contains("flowResult.m_TexBtn[1]")));
+		Assert.Equal("300", Round.Number(-50));
 		Assert.Empty(Round.Shown("flowResult.m_TexHiScoreS"));
 		Assert.DoesNotContain("flowResult.m_TexHiScore[0]", GameHost.Sprites());
-		Assert.Equal(new[] { 10, 5, 1 }, Enumerable.Range(0, 3).Select(Status.getHiScore));
-		Assert.Equal(0, Status.getCoin());
+		Assert.Equal(new[] { 900, 800, 700 }, Enumerable.Range(0, 3).Select(Status.getHiScore));
+		Assert.Equal(300, Status.getCoin());
 	}
 }

@@ -72,10 +72,11 @@ public static class Round
 		return lineup;
 	}
 
-	/// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
-	public static void Until(Func<bool> done, float seconds = 40f)
+	/// <summary>Runs frames until the condition holds, at most the given seconds; whether it held.</summary>
+	public static bool Until(Func<bool> done, float seconds = 40f)
 	{
 		for (int i = 0; i < seconds * 30 && !done(); i++) Engine.Step();
+		return done();
 	}
 }
 
@@ -88,7 +89,7 @@ public class RoundTests
 		Round.Enter();
 		Round.Until(() => GameHost.Sprites().Contains("flowJoin.m_TexText[0]"));
 		int frames = 0;
-		for (; Round.Shown("Join.m_TexOG3").Count == 0; frames++) Engine.Step();
+		for (; Round.Shown("Join.m_TexOG3").Count == 0 && frames < 300; frames++) Engine.Step();
 		// 2 s, plus the 0.55 s blur.
 		Assert.InRange(frames, 2.55f * 30, 2.7f * 30);
 		Assert.Equal("20", Round.Number(145));
@@ -123,7 +124,7 @@ public class RoundTests
 
 		Round.Tap(lineup[1]);
 		Round.Tap(lineup[2]);
-		Round.Until(() => GameHost.Sprites().Contains("Join.m_TexResultText[0]"));
+		Assert.True(Round.Until(() => GameHost.Sprites().Contains("Join.m_TexResultText[0]")));
 		Assert.Equal(300, Status.getGameCoin());
 		Assert.Equal(1, Status.getUtage());
 
@@ -158,11 +159,13 @@ public class RoundTests
 		Assert.Equal(0f, Status.getTime());
 		var field = Round.Shown("flowGame.m_TexOG3").ToDictionary(c => c.id);
 		Engine.Run(0.5f);
-		Assert.All(Round.Shown("flowGame.m_TexOG3"), c => Assert.True(Math.Pow(c.x - field[c.id].x, 2) + Math.Pow(c.y - field[c.id].y, 2) > 500 * 500));
+		var off = Round.Shown("flowGame.m_TexOG3");
+		Assert.Equal(3, off.Count);
+		Assert.All(off, c => Assert.True(Math.Pow(c.x - field[c.id].x, 2) + Math.Pow(c.y - field[c.id].y, 2) > 500 * 500));
 		Engine.Run(0.6f);
 		Assert.Empty(Round.Shown("flowGame.m_TexOG3"));
-		Round.Until(() => GameHost.Sprites().Contains("Join.m_TexResultText[1]"));
-		Round.Until(() => GameHost.Sprites().Contains("flowResult.m_TexWinTitle[0]"));
+		Assert.True(Round.Until(() => GameHost.Sprites().Contains("Join.m_TexResultText[1]")));
+		Assert.True(Round.Until(() => GameHost.Sprites().Contains("flowResult.m_TexWinTitle[0]")));
 		Assert.Equal(300, Status.getGameCoin());
 		Assert.Equal(1, Status.getUtage());
 	}
@@ -198,7 +201,7 @@ public class RoundTests
 		// The clock's second on top of the 20, before the field is live.
 		Assert.Equal(21f, Status.getTime());
 		int frames = 0;
-		for (; Round.Shown("Join.m_TexOG3").Count == 0; frames++) Engine.Step();
+		for (; Round.Shown("Join.m_TexOG3").Count == 0 && frames < 300; frames++) Engine.Step();
 		// The book's 1.8 s instead of 2 s, plus the 0.55 s blur.
 		Assert.InRange(frames, 2.35f * 30, 2.5f * 30);
 		Assert.Equal(10000 - 1000 - 1500 - 800 - 800, Status.getCoin());

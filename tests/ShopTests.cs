@@ -36,8 +36,11 @@ public class ShopTests
     [Fact]
     public void BuyingALevelSpendsTheCoinsAndTheLevelStaysAfterARestart()
     {
-        string folder = SaveWith(("OG3Coin", 6000));
+        string folder = SaveWith(("OG3Coin", 6000), ("ItemLevel1", 2));
         ToShop(folder);
+        // the pudding's last level costs six digits, the last one in line with the other prices'
+        Assert.Equal("150000", Round.Number(57.5f));
+        Assert.Contains("SkinNumber.m_TexNumber[0] (237, 57.5)", GameHost.Look());
         Program.Tap(65, 242.5f);
         Engine.Run(2f);
         Assert.Equal(1000, Status.getCoin());

@@ -14,7 +14,7 @@ public static class IMobileSdkAdsUnityPlugin
     private static readonly List<(string spot, bool visible)> s_Handles = new List<(string, bool)>();
 
     /// <summary>The last full-screen spot shown, or null.</summary>
-    public static string LastFullScreen { get; private set; }
+    public static string LastFullScreen { get; set; }
     /// <summary>The spots of the inline ads (banner, icon) now visible.</summary>
     public static IEnumerable<string> VisibleInline { get { return s_Handles.Where(h => h.visible).Select(h => h.spot); } }
     public static bool IsRegistered(string spot) { return s_Spots.ContainsKey(spot); }
