@@ -109,6 +109,19 @@ public class LibraryUiInputTests
 		Tap(120f, 60f);
 		Assert.Empty(frontLog);
 		Assert.Contains(eEventType.CLICK, backLog);
+
+		// Both unregistered and handed to a controller's event system: each hears its tap.
+		CmtUIEventSystem.Instance.RemoveElement(back);
+		CmtUIController controller = Set(new GameObject("ui").AddComponent<CmtUIController>(), "m_eventSystem", CmtUIEventSystem.Instance);
+		controller.AddInteractable(front);
+		controller.AddInteractable(back);
+		Engine.Step();
+		frontLog.Clear();
+		backLog.Clear();
+		Tap(120f, 60f);
+		Tap(-150f, 0f);
+		Assert.Contains(eEventType.CLICK, frontLog);
+		Assert.Contains(eEventType.CLICK, backLog);
 	}
 
 	[Fact]
@@ -131,6 +144,16 @@ public class LibraryUiInputTests
 		Tap(200f, 10f);
 		Engine.Step();
 		Assert.Equal(new[] { "OVEROUT" }, log);
+
+		// Pressed, slid off and lifted outside: released without a click.
+		log.Clear();
+		Touch(0, 0f, 0f, TouchPhase.Began);
+		Engine.Step();
+		Touch(0, 200f, 0f, TouchPhase.Moved);
+		Engine.Step();
+		Touch(0, 200f, 0f, TouchPhase.Ended);
+		Engine.Step();
+		Assert.Equal(new[] { "PRESS", "RELEASE" }, log);
 	}
 
 	[Fact]
@@ -259,11 +282,13 @@ public class LibraryUiInputTests
 	public void DelegatesCallAMethodPickedByNameOrAnActionWithTheEvent()
 	{
 		NewScene();
-		CmtUIButton button = Element<CmtUIButton>(0f, 0f, 0f, 100f, 100f);
-		Counter counter = button.gameObject.AddComponent<Counter>();
+		GameObject prefab = Engine.NewPrefab("button");
+		prefab.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
 		CmtUICachedDelegate byName = new CmtUICachedDelegate(null, null);
-		Set(Set(Set(Set(byName, "m_target", counter), "m_methodName", "Add"), "m_mode", CmtUICachedDelegate.eMode.Int), "m_intArgument", 3);
-		button.AddInputDelegate(Set(Set(new CmtUIInputDelegate(), "m_eventType", eEventType.CLICK), "m_cachedDelegate", byName));
+		Set(Set(Set(Set(byName, "m_target", prefab.AddComponent<Counter>()), "m_methodName", "Add"), "m_mode", CmtUICachedDelegate.eMode.Int), "m_intArgument", 3);
+		CmtUIInputDelegate click = Set(Set(new CmtUIInputDelegate(), "m_eventType", eEventType.CLICK), "m_cachedDelegate", byName);
+		CmtUIButton button = Object.Instantiate(Set(prefab.AddComponent<CmtUIButton>(), "m_inputDelegates", new List<CmtUIInputDelegate> { click }));
+		Counter counter = button.GetComponent<Counter>();
 		List<SmtUIInputEvent> events = new List<SmtUIInputEvent>();
 		button.AddInputDelegate<SmtUIInputEvent>(eEventType.TAP, events.Add, default(SmtUIInputEvent));
 

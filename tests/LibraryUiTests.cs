@@ -52,7 +52,8 @@ public class LibraryUiTests
 		GameObject prefab = Engine.NewPrefab("box");
 		CmtUISprite tinted = Part<CmtUISprite>(prefab, "tinted", typeof(SpriteRenderer));
 		tinted.Color = new Color(0.5f, 1f, 1f, 1f);
-		CmtUISpriteAnimator digit = Part<CmtUISpriteAnimator>(prefab, "digit", typeof(SpriteRenderer));
+		// Its SpriteRenderer comes with it, as [RequireComponent] asks.
+		CmtUISpriteAnimator digit = Part<CmtUISpriteAnimator>(prefab, "digit");
 		digit.SetSpriteArray(Digits());
 		Set(digit, "m_spriteIndex", 2.7f);
 		Part<CmtUIBlendSprite>(prefab, "blended", typeof(SpriteRenderer));
@@ -139,9 +140,14 @@ public class LibraryUiTests
 		Assert.Equal(CmtUIPanel.eState.SHOW, options.State);
 		Assert.Equal(Vector3.zero, options.transform.localPosition);
 
-		options.Toggle();
+		menu.Toggle();
+		Engine.Run(0.6f);
+		Assert.Equal(CmtUIPanel.eState.SHOW, menu.State);
+		// Their hide transitions are equal but each its own: hidden at once, both slide away.
+		manager.HideAll();
 		Engine.Run(0.6f);
 		Assert.Equal(CmtUIPanel.eState.HIDE, options.State);
+		Assert.Equal(new Vector3(0f, -200f, 0f), menu.transform.localPosition);
 		Assert.Equal(new Vector3(0f, -200f, 0f), options.transform.localPosition);
 	}
 
@@ -177,6 +183,10 @@ public class LibraryUiTests
 		Assert.Equal(Color.red, light.color);
 		states.SetTrigger("on");
 		Engine.Step();
+		Assert.Equal(Color.white, light.color);
+		// The next state after the glowing one, reached by trigger, is the first: the glow stops.
+		states.NextState();
+		Engine.Run(1f);
 		Assert.Equal(Color.white, light.color);
 	}
 

@@ -325,7 +325,7 @@ namespace UnityEngine
             if (original is GameObject go) return CloneTree(go, parent);
             if (original is Component c)
             {
-                var map = new Dictionary<object, object>();
+                var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
                 CloneTree(c.gameObject, parent, map);
                 return (Object)map[c];
             }
@@ -336,7 +336,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject original, Transform parent, Dictionary<object, object> map = null)
         {
-            map = map ?? new Dictionary<object, object>();
+            map = map ?? new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneObjects(original, map);
             root.name = original.name + "(Clone)";
             root.transform.localPosition = original.transform.position;
@@ -448,7 +448,8 @@ namespace UnityEngine
             }
             if (t.IsValueType || t.IsSerializable && !(v is Delegate))
             {
-                object copy = t.IsValueType ? v : Activator.CreateInstance(t, true);
+                object copy = t.IsValueType ? v : t.GetConstructor(cAll, null, Type.EmptyTypes, null) == null
+                    ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
                 if (map.ContainsKey(v)) return map[v];
                 if (!t.IsValueType) map[v] = copy;
                 for (Type b = t; b != null && b != typeof(object); b = b.BaseType)

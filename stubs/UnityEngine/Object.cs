@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -106,6 +107,9 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(RectTransform)) return m_Transform as RectTransform ?? (m_Transform = RectTransform.Replace(m_Transform));
+            foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>())
+                foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = Engine.Create(type, this);
             Engine.Awaken(c);
             return c;
@@ -282,7 +286,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type type) { m_Type0 = type; }
+        public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; }
+    }
     public sealed class ExecuteInEditMode : Attribute { }
     public class PropertyAttribute : Attribute { }
 

@@ -23,7 +23,7 @@ namespace prironor.ui {
     * Tools
     **********************************************/
     public void AddInteractable(ImtUIInteractable interactable) {
-      
+      m_eventSystem.AddElement(interactable);
     }
 
     public void AddElement(CmtUIElementBase element) {

@@ -281,8 +281,7 @@ namespace prironor.ui
 		
 		protected virtual void OnRelease( UITouch touch )
 		{
-			// The click test uses the last position from OnTouchHold, not the touch's final
-			// position.
+			// The click test uses the last input position, which OnUpdate follows outside the hit box too.
 			if( HitTest((Vector2) m_vecInputPos) )
 			{
 				OnClick();
@@ -318,7 +317,7 @@ namespace prironor.ui
 		
 		protected virtual void OnUpdate( UITouch touch )
 		{
-			
+			m_vecInputPos = m_eventSystem.RayTest( touch.position, this ).vecPosRel;
 		}
 		
 		protected virtual void OnClick()

@@ -109,21 +109,17 @@ namespace prironor.ui
             if (state != null)
             {
                 m_currentState = state;
+                m_currentStateId = state.Id;
                 m_currentState.Start(null);
             }
         }
 
-        /// <summary>
-        /// m_currentStateId is updated only here; switching by instance or index leaves it pointing
-        /// at the previous id.
-        /// </summary>
         public void SwitchState(int id)
         {
             CmtUIState state = GetState(id);
             if (state != null)
             {
                 SwitchState(state);
-                m_currentStateId = id;
             }
         }
 
