@@ -81,7 +81,7 @@ public static class Scene
     private static Component Prefab(Type type, string label)
     {
         GameObject go = Engine.NewPrefab(label);
-        if (type == typeof(Tex) || type.GetCustomAttributes<RequireComponent>().Any()) go.AddComponent<SpriteRenderer>();
+        if (type == typeof(Tex)) go.AddComponent<SpriteRenderer>();
         Component c = go.AddComponent(type);
         Fill(c, label);
         return c;
