@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,4 +28,15 @@ public static class GameHost
 
     /// <summary>The names of the sprites on screen, without their positions.</summary>
     public static List<string> Sprites() { return Scene.Look().Select(l => l.Split(' ')[0]).ToList(); }
+
+    /// <summary>Sets a serialized field, as the editor does.</summary>
+    public static T Set<T>(T target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return target; }
+        }
+        throw new MissingFieldException(field);
+    }
 }

@@ -8,6 +8,7 @@ using prironor.ui;
 using prironor.utility;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>The library's actions, AE animation, state machines, audio, sound pool and mail, called as a caller would.</summary>
 public class LibraryActTests
@@ -125,17 +126,6 @@ public class LibraryActTests
 		Engine.Run(0.8f);
 		// 15 frames from 5 to 20, then from 5 again to 14.
 		Assert.InRange(sprites[0].transform.localPosition.x, 130f, 150f);
-	}
-
-	/// <summary>Sets a serialized field, as the editor does.</summary>
-	private static T Set<T>(T target, string field, object value)
-	{
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return target; }
-		}
-		throw new System.MissingFieldException(field);
 	}
 
 	private static CmtAEState NewState(int id, CmtAEController ae, int target, eStateConditionType condition, string name)

@@ -3,6 +3,7 @@ using System.Reflection;
 using prironor.ui;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>The library's UI input: elements set up as a caller would, touches fed through the engine stand-in.</summary>
 public class LibraryUiInputTests
@@ -12,17 +13,6 @@ public class LibraryUiInputTests
 	{
 		public int m_total;
 		private void Add(int n) { m_total += n; }
-	}
-
-	/// <summary>Sets a serialized field, as the editor does.</summary>
-	private static T Set<T>(T target, string field, object value)
-	{
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return target; }
-		}
-		throw new System.MissingFieldException(field);
 	}
 
 	/// <summary>A fresh scene: an orthographic main camera showing world (x, y) at screen (x + 320, y + 568), and an event system.</summary>

@@ -6,20 +6,11 @@ using prironor.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHost;
 
 /// <summary>The library's UI display pieces, set up as the editor would and called as a caller would.</summary>
 public class LibraryUiTests
 {
-	/// <summary>Sets a serialized field, as the editor does.</summary>
-	private static T Set<T>(T target, string field, object value)
-	{
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return target; }
-		}
-		throw new System.MissingFieldException(field);
-	}
 
 	/// <summary>A child of a prefab holding the given engine parts and then T.</summary>
 	private static T Part<T>(GameObject parent, string name, params System.Type[] parts) where T : Component
