@@ -187,15 +187,16 @@ public class DirectTapPluginAndroid : MonoBehaviour {
   public void DirectTapListenerOnShowNotPossibleOnFinish (string cause) {
     Debug.Log ("DIRECTTAP_UNITY Wrapper called onShowNotPossible in finish context : cause [" + cause + "]");
     if (onShowNotPossible != null) {
+      int value;
       try {
         // The cause arrives as a string. A value that does not parse is reported as
         // DismissBackButton (0), which is the same number as ShowErrorNoApplication.
-        onShowNotPossible (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("DIRECTTAP_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-        // If a listener itself throws, it is called a second time with the fallback cause.
-        onShowNotPossible (DismissBackButton);
+        value = DismissBackButton;
       }
+      onShowNotPossible (value);
     }
     // Defaults to quitting, so a finish-context failure ends the app unless a decider is set and
     // returns false.
@@ -214,24 +215,28 @@ public class DirectTapPluginAndroid : MonoBehaviour {
 
   public void DirectTapListenerOnShowNotPossible (string cause) {
     if (onShowNotPossible != null) {
+      int value;
       try {
-        onShowNotPossible (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("DIRECTTAP_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-        onShowNotPossible (DismissBackButton);
+        value = DismissBackButton;
       }
+      onShowNotPossible (value);
     }
   }
 
   public void DirectTapListenerOnDismiss (string cause) {
     if (onDismiss != null) {
+      int value;
       try {
-        onDismiss (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("DIRECTTAP_UNITY Wrapper sends an incorrect cause [" + cause + "]");
         // An unparseable dismiss cause is reported as DismissCloseButton.
-        onDismiss (DismissCloseButton);
+        value = DismissCloseButton;
       }
+      onDismiss (value);
     }
   }
 

@@ -124,25 +124,29 @@ public class ExchangerPluginAndroid : MonoBehaviour {
   public void ExchangerListenerOnShowNotPossible (string cause) {
     Debug.Log ("EXCHANGER_UNITY Wrapper called onShowNotPossible : cause [" + cause + "]");
     if (onShowNotPossible != null) {
+      int value;
       try {
-        onShowNotPossible (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
         // An unparseable cause is reported as DismissBackButton (0).
-        onShowNotPossible (DismissBackButton);
+        value = DismissBackButton;
       }
+      onShowNotPossible (value);
     }
   }
 
   public void ExchangerListenerOnShowNotPossibleOnFinish (string cause) {
     Debug.Log ("EXCHANGER_UNITY Wrapper called onShowNotPossible in finish context : cause [" + cause + "]");
     if (onShowNotPossible != null) {
+      int value;
       try {
-        onShowNotPossible (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
-        onShowNotPossible (DismissBackButton);
+        value = DismissBackButton;
       }
+      onShowNotPossible (value);
     }
     // Defaults to quitting; only a decider returning false keeps the app running.
     bool quit = true;
@@ -161,13 +165,15 @@ public class ExchangerPluginAndroid : MonoBehaviour {
   public void ExchangerListenerOnDismiss (string cause) {
     Debug.Log ("EXCHANGER_UNITY Wrapper called onDismiss : cause [" + cause + "]");
     if (onDismiss != null) {
+      int value;
       try {
-        onDismiss (Convert.ToInt32 (cause));
+        value = Convert.ToInt32 (cause);
       } catch (Exception) {
         Debug.Log ("EXCHANGER_UNITY Wrapper sends an incorrect cause [" + cause + "]");
         // An unparseable dismiss cause is reported as DismissCloseButton.
-        onDismiss (ExchangerPluginAndroid.DismissCloseButton);
+        value = ExchangerPluginAndroid.DismissCloseButton;
       }
+      onDismiss (value);
     }
   }
 

@@ -13,6 +13,9 @@ public class GameSelectionNordelia {
      * ゲームセレクション初期化
      */
     public static void Init() {
+        if (Application.platform != RuntimePlatform.Android) {
+            return;
+        }
         // クラスネームをもとに変数を作る
         gameSelection = new AndroidJavaClass("jp.co.cabeat.gameselection.unity.GameSelectionUnityInterface");
 

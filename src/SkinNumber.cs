@@ -183,6 +183,8 @@ public class SkinNumber : MonoBehaviour {
 					m_TObjNumber[i].enableColor();								// -有効状態
 				}
 				m_TObjNumber[i].setVisible(true);							// -表示状態
+			} else {
+				m_TObjNumber[i].setVisible(false);							// -表示状態
 			}
 
 			// Right alignment advances past hidden leading zeros too, so the digits keep fixed

@@ -193,6 +193,8 @@ public class SmallNumber : MonoBehaviour {
 					m_TObjNumber[i].enableColor();								// -有効状態
 				}
 				m_TObjNumber[i].setVisible(true);							// -表示状態
+			} else {
+				m_TObjNumber[i].setVisible(false);							// -表示状態
 			}
 
 			if (disp || m_DigitRight) {

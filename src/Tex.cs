@@ -715,7 +715,7 @@ public class Tex : MonoBehaviour
 		
 		if( isHit() && m_anime && !m_BtnUp )
 		{
-			Vector3 tScale = this.transform.localScale;
+			Vector3 tScale = new Vector3( m_PerWidth*m_SizeScale.x * m_OG3Size.x,	m_PerHeight*m_SizeScale.y * m_OG3Size.y,	1f );
 			
 			//経過フレーム
 			m_AnimeRate -= Time.deltaTime/0.08f;

@@ -318,6 +318,7 @@ public class flowHelp : MonoBehaviour
 			if(miss)
 			{
 				m_MoveID = -1;
+				m_PageCount = 0;
 			}
 		}
 

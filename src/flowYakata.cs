@@ -809,7 +809,7 @@ public class flowYakata : MonoBehaviour {
 		m_WindowOG3 = og3;
 
 		// Any countdown in progress still runs, because m_Rate is not touched here.
-		m_SubCoin = 0; //Coin of increasing
+		m_SubCoin = Status.getCoin(); //Coin of increasing
 
 		m_LevelBtn = false;
 		m_CloseBtn = false;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -75,5 +76,30 @@ public class ShopTests
         Assert.Equal(1000, Status.getCoin());
         Assert.Equal(0, Status.getItemLevel(Status.eItem.eShield));
         Assert.Equal(3, Status.getItemLevel(Status.eItem.ePudding));
+    }
+
+    [Fact]
+    public void ANumberThatLosesDigitsHidesThePlacesItNoLongerUses()
+    {
+        Flow flow = GameHost.Start();
+        Engine.Run(0.1f);
+        SkinNumber skin = UnityEngine.Object.Instantiate(flow.m_FlowShop.m_ObjSkinNumber);
+        skin.setDigit(3);
+        skin.setDigitRight(true);
+        skin.setPosition(new Vector2(0, 500));
+        skin.setNumber(123, true);
+        SmallNumber small = UnityEngine.Object.Instantiate(flow.m_FlowShop.m_ObjSmallNumber);
+        small.setDigit(3);
+        small.setPosition(new Vector2(0, 400));
+        small.setNumber(12.5f, true);
+        Engine.Step();
+        Assert.Equal("123", Round.Number(500));
+        Assert.Equal("125", string.Concat(Round.Shown("SmallNumber.m_TexNumber").Where(d => d.y == 400).OrderBy(d => d.x).Select(d => d.id)));
+
+        skin.setNumber(5, true);
+        small.setNumber(3.7f, true);
+        Engine.Step();
+        Assert.Equal("5", Round.Number(500));
+        Assert.Equal("37", string.Concat(Round.Shown("SmallNumber.m_TexNumber").Where(d => d.y == 400).OrderBy(d => d.x).Select(d => d.id)));
     }
 }
