@@ -40,14 +40,14 @@ public class CmtCSVEntry
     }
 
     /// <summary>
-    /// Empty cells read as 0; parsing follows the current culture's number format.
+    /// Empty cells read as 0; the decimal mark is a dot whatever the machine's locale.
     /// </summary>
     public float GetFloat(string key)
     {
         string value = GetString(key);
         if (value == null)
             return 0;
-        return float.Parse(value);
+        return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public int GetInt(string key)
@@ -70,7 +70,7 @@ public class CmtCSVEntry
     }
 
     /// <summary>
-    /// Short, long and double values are boxed as int or float, not as the requested type.
+    /// Short and long values are read as int, double values as float, then boxed as the requested type.
     /// </summary>
     public object GetValue(string key, System.Type type)
     {
@@ -78,12 +78,12 @@ public class CmtCSVEntry
 
         if (type == typeof(int) || type == typeof(short) || type == typeof(long))
         {
-            result = GetInt(key);
+            result = System.Convert.ChangeType(GetInt(key), type);
         }
 
         else if (type == typeof(float) || type == typeof(double))
         {
-            result = GetFloat(key);
+            result = System.Convert.ChangeType(GetFloat(key), type);
         }
         else if (type == typeof(string))
         {
@@ -115,12 +115,12 @@ public class CmtCSVEntry
 
         if (type == typeof(int) || type == typeof(short) || type == typeof(long))
         {
-            result = GetInt(key);
+            result = System.Convert.ChangeType(GetInt(key), type);
         }
 
         else if (type == typeof(float) || type == typeof(double))
         {
-            result = GetFloat(key);
+            result = System.Convert.ChangeType(GetFloat(key), type);
         }
         else if (type == typeof(string))
         {

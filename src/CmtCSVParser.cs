@@ -92,7 +92,8 @@ public class CmtCSVParser
                 // reports as null.
                 if (dataIdx >= datas.Length)
                 {
-                    csvEntry.m_item.Add(header, string.Empty);
+                    if (!csvEntry.m_item.ContainsKey(header))
+                        csvEntry.m_item.Add(header, string.Empty);
                     continue;
                 }
 

@@ -22,7 +22,7 @@ public class CmtDataUtils
 		byte[] rawdatas = new byte[rawsize];
 		IntPtr buffer = Marshal.AllocHGlobal(rawsize);
 		
-		Marshal.StructureToPtr(msg, buffer, true);
+		Marshal.StructureToPtr(msg, buffer, false);
 		Marshal.Copy(buffer, rawdatas, 0, rawsize);
 		Marshal.FreeHGlobal(buffer);
 		return rawdatas;
@@ -35,10 +35,12 @@ public class CmtDataUtils
 		
 		UnityEngine.Debug.Log("SIZE : " + size + " data : " + data.Length);
 		IntPtr buffer = Marshal.AllocHGlobal(size);
-		Marshal.Copy(data, 0,buffer,size);
-		T result = (T)Marshal.PtrToStructure(buffer, typeof (T));
-		Marshal.FreeHGlobal(buffer);
-		return result;
+		try {
+			Marshal.Copy(data, 0,buffer,size);
+			return (T)Marshal.PtrToStructure(buffer, typeof (T));
+		} finally {
+			Marshal.FreeHGlobal(buffer);
+		}
 	}
 
     //byte[] <=> Serializable Objects
@@ -176,9 +178,8 @@ public class CmtDataUtils
     	    Directory.CreateDirectory(DataPath());
         }
 
-		var writer = new StreamWriter (path);
-		serializer.Serialize (writer, obj);
-		writer.Close ();
+		using (var writer = new StreamWriter (path))
+			serializer.Serialize (writer, obj);
 		Debug.Log("Data saved : " + filename);
 	}
 

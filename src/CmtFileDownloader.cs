@@ -79,7 +79,8 @@ public class CmtFileDownloader : MonoBehaviour
         // Clearing m_instance lets the next Instance access look one up again.
         m_initialized = false;
 
-        m_instance = null;
+        if (m_instance == this)
+            m_instance = null;
     }
     /// <summary>
     /// The coroutine runs on this component, so destroying its GameObject stops pending downloads

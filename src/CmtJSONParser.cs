@@ -204,7 +204,7 @@ public class CmtJSONParser {
             type == typeof(short) || 
             type == typeof(long))
         {
-			ret = node.AsInt;
+			ret = Convert.ChangeType(node.AsInt, type);
 		}
 		else if( type == typeof(float) || 
             type == typeof(double))

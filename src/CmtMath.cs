@@ -147,7 +147,7 @@ public class CmtMath {
 		float result = 0.0f;
 
 		for( int i = 0; i < time_splits.Length; i++ ) {
-			float tfTime = float.Parse(time_splits[i]);
+			float tfTime = float.Parse(time_splits[i], System.Globalization.CultureInfo.InvariantCulture);
 			result += tfTime * Mathf.Pow(60.0f, 2 - i);
 		}
 

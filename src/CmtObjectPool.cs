@@ -158,8 +158,11 @@ public class CmtObjectManager : MonoBehaviour
     public static GameObject Create(GameObject baseObj, Vector3 pos, Quaternion rot)
     {
         GameObject go = Create(baseObj);
-        go.transform.position = pos;
-        go.transform.rotation = rot;
+        if (go != null)
+        {
+            go.transform.position = pos;
+            go.transform.rotation = rot;
+        }
         return go;
     }
 

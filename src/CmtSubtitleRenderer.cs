@@ -166,7 +166,9 @@ public class CmtSubtitleRenderer : MonoBehaviour
 
     public void HideSub(CmtSubtitleEntry sub)
     {
-        sub.Sprite.Hide();
+        // The sprite is shared, so it stays up while another entry plays.
+        if (!m_listSubs.Exists(other => other != sub && other.Playing))
+            sub.Sprite.Hide();
         sub.Sprite = null;
 
         sub.Playing = false;

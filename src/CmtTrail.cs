@@ -290,7 +290,7 @@ public class CmtTrail : MonoBehaviour
 
 	protected void UpdateMesh()
 	{
-		Vector3 vecDir = m_camTrans.position;
+		Vector3 vecDir = m_bLineBillboard ? m_camTrans.position : Vector3.zero;
 
 		float ratio;
 		float widthRatio;
@@ -317,7 +317,9 @@ public class CmtTrail : MonoBehaviour
 		int nColorIdx1, nColorIdx2;
 
 		// Maps age onto 0..1 across the trail, from newest to oldest, for the U coordinate.
-		float uvLength = 1.0f / (m_points[m_pointCnt - 1].timeAlive - m_points[0].timeAlive);
+		// Points made in one frame share their age; with no span between them every U is 0.
+		float uvSpan = m_points[m_pointCnt - 1].timeAlive - m_points[0].timeAlive;
+		float uvLength = uvSpan > 0 ? 1.0f / uvSpan : 0;
 
 
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using prironor.system;
 using prironor.util;
 using SimpleJSON;
@@ -24,6 +26,7 @@ public class LibraryDataTests
         public Color color;
         [CmtCSVHeader("hp")] public int health;
         public int[] drops;
+        public short[] ranks;
     }
 
     public class Inner { public int a; public string b; }
@@ -37,11 +40,14 @@ public class LibraryDataTests
         public Inner[] list;
         public int[] nums;
         public string missing = "kept";
+        public short rank;
     }
 
     [Serializable] public class Save { public int a; public List<string> b = new List<string>(); }
 
     public struct Pod { public int a; public float b; }
+
+    public struct Named { public string s; public int a; }
 
     private class Listener : ImtLoadListener
     {
@@ -62,12 +68,19 @@ public class LibraryDataTests
     [Fact]
     public void CsvParsesIntoTypedObjects()
     {
-        List<Monster> list = CmtCSVParser.ParseList<Monster>(cMonsters);
+        // A comma is the decimal mark here; the table keeps the dot.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        List<Monster> list;
+        try { list = CmtCSVParser.ParseList<Monster>(cMonsters); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(2, list.Count);
         Assert.Equal(("Slime", 10, 1.5f, false, eKind.Fire), (list[0].name, list[0].health, list[0].speed, list[0].boss, list[0].kind));
         Assert.Equal(("Dragon", 500, true, eKind.FireBall), (list[1].name, list[1].health, list[1].boss, list[1].kind));
         Assert.Equal(new Color(0f, 0f, 1f, 0.2f), list[1].color);
-        Assert.Equal(new[] { 4, 5 }, CmtCSVParser.ParseList<Monster>("$,drops,drops_0,drops_1\n$,x,4,5\n")[0].drops);
+        Monster dropper = CmtCSVParser.ParseList<Monster>("$,drops,drops_0,drops_1,ranks,ranks_0\n$,x,4,5,x,7\n")[0];
+        Assert.Equal(new[] { 4, 5 }, dropper.drops);
+        Assert.Equal(new short[] { 7 }, dropper.ranks);
 
         CmtCSVObject csv = CmtCSVParser.Parse(cMonsters);
         Assert.Equal(new Vector3(1, 2, 3), csv.Entry[0].GetValue<Vector3>("pos"));
@@ -77,6 +90,8 @@ public class LibraryDataTests
         Assert.Equal("Dragon", CmtCSVParser.ParseToDict<Monster>(cMonsters, "id")[2].name);
         Assert.Equal(1, CmtCSVParser.ParseToDict<string, Monster>(cMonsters, "name")["Slime"].id);
         Assert.Equal(0.5f, CmtCSVParser.ParseToDict<float>(cMonsters, "id", "speed")[2]);
+        Assert.Equal(0.5, CmtCSVParser.ParseToDict<double>(cMonsters, "id", "speed")[2]);
+        Assert.Equal(new long[] { 1, 2 }, CmtCSVParser.ExtractList<long>(cMonsters, "id"));
         Assert.Null(CmtCSVParser.Parse("no marker line\n"));
     }
 
@@ -84,12 +99,12 @@ public class LibraryDataTests
     public void JsonParsesIntoNestedObjects()
     {
         Outer o = CmtJSONParser.ParseToObj<Outer>("{\"the_id\":7,\"kind\":\"FireBall\",\"color\":\"0 255 0\",\"inner\":{\"a\":3,\"b\":\"in\"},"
-            + "\"list\":[{\"a\":1},{\"a\":2}],\"nums\":[4,5]}");
+            + "\"list\":[{\"a\":1},{\"a\":2}],\"nums\":[4,5],\"rank\":3}");
         Assert.Equal((7, eKind.FireBall, new Color(0f, 1f, 0f)), (o.id, o.kind, o.color));
         Assert.Equal((3, "in"), (o.inner.a, o.inner.b));
         Assert.Equal(new[] { 1, 2 }, new[] { o.list[0].a, o.list[1].a });
         Assert.Equal(new[] { 4, 5 }, o.nums);
-        Assert.Equal("kept", o.missing);
+        Assert.Equal(("kept", (short)3), (o.missing, o.rank));
 
         Inner[] arr = CmtJSONParser.ParseToArray<Inner>(JSONNode.Parse("[{\"a\":5,\"b\":\"q\"},{\"a\":6}]"));
         Assert.Equal((5, "q", 6, null), (arr[0].a, arr[0].b, arr[1].a, arr[1].b));
@@ -154,6 +169,9 @@ public class LibraryDataTests
         Assert.Equal((9, "z"), (bin.a, bin.b[0]));
         Pod pod = CmtDataUtils.ByteToStruct<Pod>(CmtDataUtils.StructToByte(new Pod { a = 5, b = 1.5f }));
         Assert.Equal((5, 1.5f), (pod.a, pod.b));
+        // A struct holding a string, twice: the second buffer is likely the first one freed, so not blank.
+        for (int i = 0; i < 2; i++)
+            Assert.Equal(Marshal.SizeOf<Named>(), CmtDataUtils.StructToByte(new Named { s = "x", a = i }).Length);
     }
 
     [Fact]
@@ -181,6 +199,8 @@ public class LibraryDataTests
         subs.Seek(3500);
         Engine.Run(1f);
         Assert.Equal((true, "Bye"), (line.activeSelf, sprite.m_uiText.text));
+        subs.Seek(1500);
+        Assert.Equal((true, "Hello"), (line.activeSelf, sprite.m_uiText.text));
         subs.SetPause(false);
         Engine.Run(1f);
         Assert.False(line.activeSelf);
@@ -199,7 +219,10 @@ public class LibraryDataTests
         CmtMath.RayPlaneIntersect(ray, new Plane(Vector3.forward, Vector3.zero), out float toZero);
         CmtMath.RayPlaneIntersect(ray, new Plane(Vector3.forward, new Vector3(0, 0, 5)), out float toFive);
         Assert.Equal((10f, 15f), (toZero, toFive));
-        Assert.Equal(3723.5f, CmtMath.ParseTime24("01:02:03.5"));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(3723.5f, CmtMath.ParseTime24("01:02:03.5")); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal("01:02:03", CmtMath.GetTime24(3723));
         Assert.Equal(CmtColor.HexColor(10, 20, 30, 255), CmtColor.ParseColor("10,20,30"));
 

@@ -27,6 +27,7 @@ public class LibraryIoTests
         Assert.True(a.activeSelf && b.gameObject.activeSelf && a != b.gameObject);
         Assert.Equal(new Vector3(3f, 4f, 0f), a.transform.position);
         Assert.Null(CmtObjectManager.Create(prefab));
+        Assert.Null(CmtObjectManager.Create(prefab, Vector3.zero, Quaternion.identity));
 
         CmtObjectManager.Free(a, prefab);
         Assert.False(a.activeSelf);
@@ -37,9 +38,10 @@ public class LibraryIoTests
     public void MovedTrailBuildsARibbonThatAgesOut()
     {
         Engine.Reset();
-        new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
         GameObject comet = new GameObject("Comet");
         CmtTrail trail = comet.AddComponent<CmtTrail>();
+        // The camera comes after the trail's Awake, which then has none; a trail not billboarded needs none.
+        new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
         trail.colors = new[] { Color.red, Color.blue };
         trail.widths = new[] { 2f, 0f };
         for (int i = 0; i < 12; i++)
