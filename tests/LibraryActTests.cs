@@ -19,6 +19,12 @@ public class LibraryActTests
 		public void OnEventEnd(ImtAction caller) { Lines.Add(caller.GetType().Name + " " + Time.frameCount); }
 	}
 
+	private class QueueUser : MonoBehaviour
+	{
+		public CmtActionQueue Queue;
+		public void Awake() { Queue = CmtActionPlayer.Instance.Queue; }
+	}
+
 	[Fact]
 	public void ActionPlayerRunsEachEventToItsEndBeforeTheNext()
 	{
@@ -42,6 +48,16 @@ public class LibraryActTests
 		Assert.Equal(new[] { "CmtTimeEvent 15", "CmtActionCommand 16", "CmtActionCommand 16", "CmtAnimationEvent 47", "CmtActionCommand 48" }, log.Lines);
 		Assert.True(player.Queue.IsEnd);
 		Object.DestroyImmediate(player.gameObject);
+
+		// A scene's player reached from another Awake before its own keeps its queue.
+		GameObject scene = new GameObject("scene");
+		scene.SetActive(false);
+		QueueUser user = scene.AddComponent<QueueUser>();
+		scene.AddComponent<CmtActionPlayer>();
+		scene.SetActive(true);
+		Assert.NotNull(user.Queue);
+		Assert.Same(user.Queue, CmtActionPlayer.Instance.Queue);
+		Object.DestroyImmediate(scene);
 	}
 
 	/// <summary>
@@ -106,6 +122,13 @@ public class LibraryActTests
 		Assert.Equal(2f, sprites[1].transform.localScale.x, 3);
 		Assert.Equal("art3", sprites[1].GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal(1f, sprites[1].GetComponent<SpriteRenderer>().color.a);
+
+		// Given a fourth sprite, which the data lacks, it still plays the first two.
+		ae.InitSpriteArray(4);
+		for (int i = 0; i < 4; i++) ae.SetSprite(i, i < 2 ? sprites[i] : new GameObject("more" + i));
+		ae.Play();
+		Engine.Run(0.5f);
+		Assert.Equal(150f, sprites[0].transform.localPosition.x, 1);
 	}
 
 	[Fact]
@@ -180,12 +203,20 @@ public class LibraryActTests
 
 		Assert.Equal(-1, CmtAudioManager.Stop2D(slot));
 		Assert.False(CmtAudioManager.IsPlaying(slot));
+
+		// A failed positional play's -1 stops nothing; a second manager destroyed leaves the first.
+		Assert.Equal(0, CmtAudioManager.Play(clip, Vector3.zero));
+		CmtAudioManager.Stop(CmtAudioManager.Play(clip, Vector3.zero));
+		Object.DestroyImmediate(new GameObject("again").AddComponent<CmtAudioManager>().gameObject);
+		CmtAudioManager.SetMute(false);
+		Assert.NotEqual(0f, CmtAudioManager.GetAudioSource2D(slot).volume);
 		Object.DestroyImmediate(CmtAudioManager.Instance().gameObject);
 	}
 
 	[Fact]
 	public void SoundPoolAndMailGoThroughTheAndroidBridge()
 	{
+		Application.platform = RuntimePlatform.Android;
 		AndroidJavaObject.Calls.Clear();
 		CmtSoundPool.Init();
 		int id = CmtSoundPool.Load("se.ogg");
@@ -197,5 +228,12 @@ public class LibraryActTests
 		CmtMail.OpenMail("support@example.com", "subject", "body");
 		string pool = "com.studiozan.android.audio.NordeliaSoundPool.", mail = "com.elvilor.android.utility.NordeliaMail.";
 		Assert.Equal(new[] { pool + "Init", pool + "Load", pool + "Play", pool + "Unload", pool + "Term", mail + "Init", mail + "OpenMail" }, AndroidJavaObject.Calls);
+
+		// Off Android the mail does not go through the Android bridge.
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		AndroidJavaObject.Calls.Clear();
+		CmtMail.OpenMail("support@example.com", "subject", "body");
+		Application.platform = RuntimePlatform.Android;
+		Assert.Empty(AndroidJavaObject.Calls);
 	}
 }

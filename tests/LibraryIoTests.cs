@@ -108,7 +108,7 @@ public class LibraryIoTests
         using (Server server = new Server(site))
         {
             CmtFileManager files = new GameObject("Files").AddComponent<CmtFileManager>();
-            Set(files, "m_resourceTable", new TextAsset("$,id,file\n$,1,a.txt\n$,2,b.bin\n"));
+            Set(files, "m_resourceTable", new TextAsset("$,id,file\n$,1,a.txt\n$,2,b.bin\n$,4,lost.txt\n"));
             Set(files, "m_idHeader", "id");
             Set(files, "m_filenameHeader", "file");
             Set(files, "m_localRoot", "dl");
@@ -129,6 +129,15 @@ public class LibraryIoTests
             CmtFileMeta again = null;
             files.DownloadFile("a.txt", files.GetFileMeta(1).Filepath, server.Root + "missing", m => again = m);
             Assert.Equal("alpha", File.ReadAllText(again.FullPath));
+
+            // A file the server lacks is not saved, by either call; a manager with no table finds no file.
+            Told lost = new Told();
+            files.DownloadFile(4, lost);
+            CmtFileMeta none = null;
+            files.DownloadFile("none.txt", files.GetFileMeta(1).Filepath, server.Root + "none.txt", m => none = m);
+            RunUntil(() => lost.Done.Count == 1 && none != null);
+            Assert.False(files.GetFileMeta(4).IsDownloaded || none.IsDownloaded);
+            Assert.Null(new GameObject("NoTable").AddComponent<CmtFileManager>().GetFileMeta(1));
         }
     }
 
@@ -169,6 +178,12 @@ public class LibraryIoTests
             Assert.Null(bundles.GetBundle(server.Root + "items.bundle", 2));
             Assert.Null(bundles.GetBundle(server.Root + "gone.bundle", 1));
             Assert.Equal(handed.Cast<object>(), told.Done);
+
+            // Fetched again, the bundle is handed over and kept in place of the first.
+            bundles.DownloadBundle(server.Root + "items.bundle", 3, b => handed.Add(b));
+            RunUntil(() => handed.Count == 3);
+            Assert.Same(handed[2], bundles.GetBundle(server.Root + "items.bundle", 3));
+            Assert.Equal(3, told.Done.Count);
         }
     }
 

@@ -57,14 +57,15 @@ namespace prironor.act
 
 		/// <summary>
 		/// Idempotent; only the first instance claims the singleton and creates the queue, so a
-		/// second component is destroyed here and keeps no queue.
+		/// second component is destroyed here and keeps no queue. A player that Instance registered
+		/// before its own Awake ran is that first one.
 		/// </summary>
 		public void Init()
 		{
 			if( m_initialized == true )
 				return;
 
-			if(m_instance == null)
+			if(m_instance == null || m_instance == this)
 			{
 				m_instance = this;
 			}

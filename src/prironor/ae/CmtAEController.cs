@@ -416,13 +416,18 @@ namespace prironor.ae
         #region public function
 			
 		/// <summary>
-		/// Resizes the data sprite count and sprite array only; the cached component arrays keep
-		/// their old length.
+		/// Resizes the data sprite count, the sprite array and the cached component and frame
+		/// arrays; sprites past the data's own get no frames.
 		/// </summary>
 		public void InitSpriteArray( int num )
 		{
 			m_AEData.spriteNum = num;
 			m_sprite = new GameObject[ num ];
+			System.Array.Resize( ref m_AEFrameDataPrev, num );
+			System.Array.Resize( ref m_uiSpriteAnimator, num );
+			System.Array.Resize( ref m_spriteRenderer, num );
+			System.Array.Resize( ref m_uiElement, num );
+			System.Array.Resize( ref m_spriteTransform, num );
 		}
 
 		
@@ -662,7 +667,7 @@ namespace prironor.ae
 				
 		    float percent = playbackPos - playback1 ;
 			
-			for( int i = 0; i < m_AEData.spriteNum && i < m_sprite.Length; ++i )
+			for( int i = 0; i < m_AEData.spriteNum && i < m_sprite.Length && i < m_AEData.spriteDataSimple.Length; ++i )
 			{
 				if( m_bTween )
 				{

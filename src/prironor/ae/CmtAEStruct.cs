@@ -207,11 +207,11 @@ namespace prironor.ae
 				thisFrameData	= data2	;
 			}
 			frameData.frameIdx	= thisFrameData.frameIdx										;
-			frameData.position	= Vector2.Lerp	( data1.position, data2.position, tween )	;
-			frameData.anchor	= Vector2.Lerp	( data1.anchor, data2.anchor, tween )		;
+			frameData.position	= Vector3.Lerp	( data1.position, data2.position, tween )	;
+			frameData.anchor	= Vector3.Lerp	( data1.anchor, data2.anchor, tween )		;
 			frameData.enabled	= thisFrameData.enabled										;
 			frameData.rotation	= Mathf.Lerp	( data1.rotation, data2.rotation, tween )	;
-			frameData.scale		= Vector2.Lerp	( data1.scale, data2.scale, tween )			;
+			frameData.scale		= Vector3.Lerp	( data1.scale, data2.scale, tween )			;
 			frameData.color		= CmtColor.Lerp	( data1.color, data2.color, tween )			;
 			frameData.index		= thisFrameData.index										;
 
@@ -259,6 +259,9 @@ namespace prironor.ae
 			buf.AddRange(BitConverter.GetBytes( parent	)	);
 			buf.AddRange(BitConverter.GetBytes( width	)	);
 			buf.AddRange(BitConverter.GetBytes( height	)	);
+
+			// Blank source and label blocks, which Deserialize skips.
+			buf.AddRange(new byte[ SOURCE_BYTE_SIZE + LABEL_BYTE_SIZE ]	);
 
 			buf.AddRange(BitConverter.GetBytes( maxIndex)	);
 			

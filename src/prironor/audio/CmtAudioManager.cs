@@ -24,7 +24,7 @@ namespace prironor.audio {
 		protected float m_sfxVolume = 1f;	//Volume of SFX
 
 		[SerializeField]
-		protected float m_sfxMaxDist;	//Max audible distance of SFX
+		protected float m_sfxMaxDist = float.PositiveInfinity;	//Max audible distance of SFX
 
 		[SerializeField]
 		protected bool m_bMute;	//mute flag
@@ -75,15 +75,15 @@ namespace prironor.audio {
 			}
 
 			// SetVolume is static and works on m_instance, so it must run after the registration
-			// above.
-			SetVolume(m_volume);
+			// above, and only for the registered instance.
+			if(m_instance == this) SetVolume(m_volume);
 
 			m_initialized = true;
 		}
 
 		public void OnDestroy()
 		{
-			m_instance = null;
+			if(m_instance == this) m_instance = null;
 		}
 
 		/// <summary>
@@ -115,6 +115,7 @@ namespace prironor.audio {
 		}
 
 		public void IStop(int id) {
+			if(id >= m_audioSource.Length || id < 0) return;
 			m_audioSource[id].Stop();
 		}
 

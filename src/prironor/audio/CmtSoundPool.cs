@@ -47,6 +47,7 @@ namespace prironor.audio
 			// The current activity is passed to the Java side as its context.
 			AndroidJavaClass	jcU 	= new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
 			m_activity					= jcU.GetStatic<AndroidJavaObject>( "currentActivity" );
+			jcU.Dispose();
 
 			m_objSoundPool	= new AndroidJavaObject( NORDELIA_SOUND_POOL_CLASS );
 			// The pool is bound to the music stream.

@@ -63,7 +63,7 @@ namespace prironor.io
 			else
 			{
 				asset = www.assetBundle;
-				m_dictAsset.Add(key, asset);
+				m_dictAsset[key] = asset;
 			}
 			if(del != null)
 			{

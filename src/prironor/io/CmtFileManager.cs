@@ -28,7 +28,7 @@ namespace prironor.io {
 
         protected bool m_initialized = false;
         protected List<CmtFileMeta> m_listFileMeta;
-        protected Dictionary<int, CmtFileMeta> m_dictFileMeta;
+        protected Dictionary<int, CmtFileMeta> m_dictFileMeta = new Dictionary<int, CmtFileMeta>();
 
         //-----------------------------------------------------
         public void Awake()
@@ -159,7 +159,8 @@ namespace prironor.io {
                 Directory.CreateDirectory(meta.Filepath);
             }
 
-            // Target is Filepath/Filename; an existing file is overwritten, not skipped.
+            // Target is Filepath/Filename; an existing file is overwritten, not skipped. A failed
+            // fetch saves nothing, so the listener finds no new file there.
             string fullpath = Path.Combine(meta.Filepath, meta.Filename);
             Debug.Log("Saving file : " + fullpath);
 
@@ -167,7 +168,10 @@ namespace prironor.io {
             {
                 Debug.Log("File already exists, will overwrite : " + meta.Filename);
             }
-            File.WriteAllBytes(fullpath, www.bytes);
+            if (www.error == null)
+            {
+                File.WriteAllBytes(fullpath, www.bytes);
+            }
             listener.OnDownloadDone(meta);
         }
 
@@ -212,10 +216,13 @@ namespace prironor.io {
             {
                 Debug.Log("File already exists, will overwrite : " + meta.Filename);
             }
-            File.WriteAllBytes(fullpath, www.bytes);
+            if (www.error == null)
+            {
+                File.WriteAllBytes(fullpath, www.bytes);
+            }
 
             // The callback is optional; it runs after the file is written, so it can open the file
-            // directly.
+            // directly, or after a failed fetch wrote nothing, leaving IsDownloaded false.
             if (callback != null)
             {
                 callback(meta);

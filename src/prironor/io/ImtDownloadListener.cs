@@ -1,7 +1,8 @@
 namespace prironor.io
 {
     /// <summary>
-    /// Told by CmtFileManager when a file has been downloaded and saved, with its meta.
+    /// Told by CmtFileManager when a download ends, with its meta; the file is saved only when the
+    /// fetch succeeded.
     /// </summary>
     public interface ImtDownloadListener
     {

@@ -10,9 +10,13 @@ namespace prironor.utility
 		{
 		}
 
+		/// <summary>
+		/// The Android bridge is used on Android only; elsewhere these do nothing, as CmtMailBase.
+		/// </summary>
 		public static void Init() 
 		{
-			CmtMailAndroid.Init();
+			if( Application.platform == RuntimePlatform.Android )
+				CmtMailAndroid.Init();
 		}
 
 		/// <summary>
@@ -20,11 +24,13 @@ namespace prironor.utility
 		/// </summary>
 		public static void OpenMail( string recipient, string subject, string body )
 		{
-			CmtMailAndroid.OpenMail( recipient, subject, body );
+			if( Application.platform == RuntimePlatform.Android )
+				CmtMailAndroid.OpenMail( recipient, subject, body );
 		}
 		public static void OpenMail( string[] recipient, string subject, string body )
 		{
-			CmtMailAndroid.OpenMail( recipient, subject, body );
+			if( Application.platform == RuntimePlatform.Android )
+				CmtMailAndroid.OpenMail( recipient, subject, body );
 		}
 
 		#endregion

@@ -58,6 +58,7 @@ namespace prironor.utility
 
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             m_activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+            jc.Dispose();
 
             m_clsMail = new AndroidJavaClass(NORDELIA_CLASS_MAIL);
             m_clsMail.CallStatic(NORDELIA_MAIL_METHOD_INIT, m_activity);
