@@ -82,9 +82,9 @@ public class CmtColor
         float alpha = maxVal;
         if (values.Length == 4)
         {
-            alpha = float.Parse(values[3]);
+            alpha = float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture);
         }
-        return new Color(float.Parse(values[0]) / maxVal, float.Parse(values[1]) / maxVal, float.Parse(values[2]) / maxVal, alpha / maxVal);
+        return new Color(float.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture) / maxVal, float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture) / maxVal, float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture) / maxVal, alpha / maxVal);
     }
         
     public static void SetDefaultColor(Color col)

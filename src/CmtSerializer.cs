@@ -14,7 +14,7 @@ public class CmtSerializer
 			return result;
 		string[] values = str.Split(val_separators, System.StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < values.Length && i < 3; ++i)
-			result[i] = float.Parse(values[i]);
+			result[i] = float.Parse(values[i], System.Globalization.CultureInfo.InvariantCulture);
 		return result;
 	}
 }

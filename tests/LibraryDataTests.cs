@@ -62,7 +62,7 @@ public class LibraryDataTests
         return dir;
     }
 
-    private const string cMonsters = "monster table\n$,id,name,[hp ],speed,boss,kind,color,pos\n$,1,Slime,10,1.5,false,Fire,255 0 0,1 2 3\n"
+    private const string cMonsters = "monster table\n$,id,name,[hp ],speed,boss,kind,color,pos\n$,1,Slime,10,1.5,false,Fire,255 0 0,1 2.5 3\n"
         + "# comment\n$,2,Dragon,500,0.5,True,Fire Ball,0 0 255 51,\n";
 
     [Fact]
@@ -72,19 +72,19 @@ public class LibraryDataTests
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         List<Monster> list;
-        try { list = CmtCSVParser.ParseList<Monster>(cMonsters); }
+        Vector3 pos;
+        try { list = CmtCSVParser.ParseList<Monster>(cMonsters); pos = CmtCSVParser.Parse(cMonsters).Entry[0].GetValue<Vector3>("pos"); }
         finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(2, list.Count);
         Assert.Equal(("Slime", 10, 1.5f, false, eKind.Fire), (list[0].name, list[0].health, list[0].speed, list[0].boss, list[0].kind));
         Assert.Equal(("Dragon", 500, true, eKind.FireBall), (list[1].name, list[1].health, list[1].boss, list[1].kind));
-        Assert.Equal(new Color(0f, 0f, 1f, 0.2f), list[1].color);
+        Assert.Equal((new Color(0f, 0f, 1f, 0.2f), new Vector3(1, 2.5f, 3)), (list[1].color, pos));
         Monster dropper = CmtCSVParser.ParseList<Monster>("$,drops,drops_0,drops_1,ranks,ranks_0\n$,x,4,5,x,7\n")[0];
         Assert.Equal(new[] { 4, 5 }, dropper.drops);
         Assert.Equal(new short[] { 7 }, dropper.ranks);
 
         CmtCSVObject csv = CmtCSVParser.Parse(cMonsters);
-        Assert.Equal(new Vector3(1, 2, 3), csv.Entry[0].GetValue<Vector3>("pos"));
-        Assert.Equal(new Vector2(1, 2), csv.Entry[0].GetValue<Vector2>("pos"));
+        Assert.Equal(new Vector2(1, 2.5f), csv.Entry[0].GetValue<Vector2>("pos"));
         Assert.Equal(Vector3.zero, csv.Entry[1].GetValue<Vector3>("pos"));
         Assert.Equal(new[] { "Slime", "Dragon" }, CmtCSVParser.ExtractList<string>(cMonsters, "name"));
         Assert.Equal("Dragon", CmtCSVParser.ParseToDict<Monster>(cMonsters, "id")[2].name);
