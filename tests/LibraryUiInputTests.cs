@@ -13,6 +13,7 @@ public class LibraryUiInputTests
 	{
 		public int m_total;
 		private void Add(int n) { m_total += n; }
+		private void Add(string s) { m_total += s.Length; }
 	}
 
 	/// <summary>A fresh scene: an orthographic main camera showing world (x, y) at screen (x + 320, y + 568), and an event system.</summary>
@@ -173,6 +174,17 @@ public class LibraryUiInputTests
 		Assert.Contains(eEventType.CLICK, log);
 		Assert.DoesNotContain(eEventType.TAP, log);
 
+		// Slid along past the tap's limit but still on it: a click, no tap.
+		Engine.Run(1f);
+		log.Clear();
+		Touch(0, 0f, 0f, TouchPhase.Began);
+		Touch(0, 45f, 0f, TouchPhase.Moved);
+		Engine.Run(0.1f);
+		Touch(0, 45f, 0f, TouchPhase.Ended);
+		Engine.Step();
+		Assert.Contains(eEventType.CLICK, log);
+		Assert.DoesNotContain(eEventType.TAP, log);
+
 		// Slid off: cancelled. Disabled: nothing.
 		log.Clear();
 		Touch(0, 0f, 0f, TouchPhase.Began);
@@ -240,6 +252,15 @@ public class LibraryUiInputTests
 		Engine.Step();
 		Near(new Vector2(10f, 0f), multi.GetInputPos());
 		Assert.Equal(20f, multi.GetZoomVelo(), 3);
+		// Lifted: the zoom goes on at under the mean of the last frames' speeds (0, 20, 20), slowing.
+		Set(multi, "m_veloDampTime", 0.5f);
+		Touch(1, 60f, 0f, TouchPhase.Moved);
+		Engine.Step();
+		Touch(0, -20f, 0f, TouchPhase.Ended);
+		Touch(1, 60f, 0f, TouchPhase.Ended);
+		Engine.Step();
+		Assert.InRange(multi.GetSmoothZoomVelo(), 10f, 40f / 3f);
+		Assert.Equal(multi.GetSmoothZoomVelo(), multi.GetZoomVelo());
 	}
 
 	[Fact]

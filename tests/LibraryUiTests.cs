@@ -75,7 +75,7 @@ public class LibraryUiTests
 		Engine.Reset();
 		GameObject prefab = Engine.NewPrefab("fade");
 		SpriteRenderer renderer = prefab.AddComponent<SpriteRenderer>();
-		prefab.AddComponent<CmtUISprite>();
+		prefab.AddComponent<CmtUISprite>().Color = Color.green;
 		Sprite done = Digits()[9];
 		var transitions = new List<CmtUITransition>
 		{
@@ -89,7 +89,8 @@ public class LibraryUiTests
 		GameObject fade = Object.Instantiate(player).gameObject;
 
 		Engine.Run(0.5f);
-		// Half way: colour half way, the squared position a quarter of the way.
+		// Half way: colour half way from the green it showed, the squared position a quarter of the way.
+		Assert.Equal(0.5f, fade.GetComponent<SpriteRenderer>().color.r, 3);
 		Assert.Equal(0.5f, fade.GetComponent<SpriteRenderer>().color.g, 3);
 		Assert.Equal(25f, fade.transform.localPosition.x, 1);
 		Engine.Run(0.6f);
@@ -120,6 +121,7 @@ public class LibraryUiTests
 		manager = Object.Instantiate(manager);
 		menu = manager.transform.Find("menu").GetComponent<CmtUIPanel>();
 		options = manager.transform.Find("options").GetComponent<CmtUIPanel>();
+		Assert.False(options.gameObject.activeSelf);
 
 		manager.SetState(1);
 		Assert.Equal(CmtUIPanel.eState.TO_HIDE, menu.State);
@@ -127,6 +129,7 @@ public class LibraryUiTests
 		Engine.Run(0.6f);
 		// The hide slides down from where the panel stood.
 		Assert.Equal(CmtUIPanel.eState.HIDE, menu.State);
+		Assert.False(menu.gameObject.activeSelf);
 		Assert.Equal(new Vector3(50f, -200f, 0f), menu.transform.localPosition);
 		Assert.Equal(CmtUIPanel.eState.SHOW, options.State);
 		Assert.Equal(Vector3.zero, options.transform.localPosition);
@@ -158,7 +161,7 @@ public class LibraryUiTests
 		GameObject prefab = Engine.NewPrefab("states");
 		CmtUISprite lamp = Part<CmtUISprite>(prefab, "lamp", typeof(SpriteRenderer));
 		CmtUIStateController states = prefab.AddComponent<CmtUIStateController>();
-		CmtUITransition glow = new CmtUITransition { Type = eUITransitionType.COLOR, ColorStart = Color.white, ColorEnd = Color.red, Duration = 0.5f, TargetObject = lamp.gameObject };
+		CmtUITransition glow = new CmtUITransition { Type = eUITransitionType.COLOR, ColorStart = Color.white, ColorEnd = Color.red, Duration = 0.5f, TargetObject = lamp.gameObject, FromStart = true };
 		Set(states, "m_stateList", new List<CmtUIState> { NewState(0, null, 1, eStateConditionType.TRIGGER, "on"), NewState(1, glow, 0, eStateConditionType.STATE_END, "") });
 		states = Object.Instantiate(states);
 		SpriteRenderer light = states.transform.Find("lamp").GetComponent<SpriteRenderer>();
@@ -206,6 +209,11 @@ public class LibraryUiTests
 		Assert.Equal(0.5f, gauge.transform.Find("bar").localScale.x);
 		Assert.Equal(new Color(0.5f, 0.5f, 0f, 1f), gauge.transform.Find("bar").GetComponent<SpriteRenderer>().color);
 		Assert.Equal("125/250", gauge.transform.Find("label").GetComponent<TextMesh>().text);
+		// With a scale factor only the bar's length takes it, frame after frame.
+		Set(gauge, "m_scaleFactor", 0.5f);
+		gauge.SetValue(250f);
+		Engine.Run(1f);
+		Assert.Equal(new Vector3(0.5f, 1f, 1f), gauge.transform.Find("bar").localScale);
 
 		// By tiling: three quarters of a 64-wide tile.
 		prefab = Engine.NewPrefab("mp");
@@ -215,6 +223,13 @@ public class LibraryUiTests
 		gauge = Object.Instantiate(gauge);
 		gauge.SetNormalizedDisplayValue(0.75f);
 		Assert.Equal(48f, gauge.transform.Find("quad").GetComponent<MeshFilter>().mesh.bounds.size.x, 3);
+		// Tiling a target with no quad: nothing to tile, the value still kept.
+		prefab = Engine.NewPrefab("sp");
+		gauge = prefab.AddComponent<CmtUIGauge>();
+		Set(Set(Set(gauge, "m_maxValue", 1f), "m_scaleTarget", Engine.NewPrefab("plain", prefab.transform)), "m_resizeMode", CmtUIGauge.eResizeMode.UV);
+		gauge = Object.Instantiate(gauge);
+		gauge.SetNormalizedDisplayValue(0.5f);
+		Assert.Equal(0.5f, gauge.GetDisplayValue());
 	}
 
 	[Fact]
@@ -244,11 +259,21 @@ public class LibraryUiTests
 		Assert.Equal(new[] { "-", "-", "d4", "d2" }, new[] { Shown(3), Shown(2), Shown(1), Shown(0) });
 		// Two hidden digits of 10 units, centred.
 		Assert.Equal(-10f, shown.localPosition.x);
+		// Left aligned: moved by both.
+		Set(number, "m_textAlign", eTextAlign.LEFT);
+		number.SetValue(42);
+		Assert.Equal(-20f, shown.localPosition.x);
 
 		number.SetDecimal(12.1m);
 		Assert.Equal(new[] { "d1", "-" }, new[] { Shown(4), Shown(5) });
 		number.SetDecimal(12.34m);
 		Assert.Equal(new[] { "d3", "d4" }, new[] { Shown(4), Shown(5) });
+		// A negative value's own decimals; the A key in play changes nothing.
+		number.SetDecimal(-3.25m);
+		Assert.Equal(new[] { "d2", "d5" }, new[] { Shown(4), Shown(5) });
+		Input.FeedKey(KeyCode.A, true);
+		Engine.Step();
+		Assert.Equal(new[] { "d2", "d5" }, new[] { Shown(4), Shown(5) });
 	}
 
 	[Fact]
@@ -319,6 +344,28 @@ public class LibraryUiTests
 		Assert.Equal("hello wor$ld", Line(0));
 		Engine.Run(0.6f);
 		Assert.Equal(0, console.transform.childCount);
+
+		// Printing down the screen: the older line moves down for the newer one's lines, and back when it goes.
+		Set(console, "m_direction", CmtUIConsole.eDirection.DOWN);
+		console.PrintText("hello");
+		console.PrintText("hello world");
+		Engine.Run(0.3f);
+		Assert.Equal(-40f, console.transform.GetChild(0).localPosition.y);
+		console.ClearLine(1);
+		Assert.Equal(0f, console.transform.GetChild(0).localPosition.y);
+		// Clearing the console frees only its own lines, not the one since handed out again from its pool.
+		GameObject other = CmtObjectManager.Create(line);
+		console.ClearConsole();
+		Assert.True(other.activeSelf);
+
+		// A line shown for no set time stays once printed, though it hides by itself.
+		CmtUIConsoleText lone = Object.Instantiate(consoleText);
+		lone.SetText("hi");
+		lone.SetPrintSpeed(50f);
+		lone.SetMaxWidth(10);
+		lone.Show();
+		Engine.Run(0.5f);
+		Assert.True(lone.IsShow());
 		Object.DestroyImmediate(CmtObjectManager.Instance.gameObject);
 	}
 

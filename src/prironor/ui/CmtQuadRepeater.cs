@@ -357,7 +357,7 @@ namespace prironor.ui
 
 			m_tilingCurrent = m_tiling;
 		}
-		// initializes the mesh, assumes that the meshFilter already has a valid unity mesh file defined
+		// initializes the mesh from the meshFilter's (the shared one outside play mode), creating one when it has none
 		//
 		protected void InitMesh()
 		{
@@ -368,6 +368,15 @@ namespace prironor.ui
 				{
 					Debug.Log( "No mesh : " + this.name );
 				}
+			}
+			else
+			{
+				m_mesh = m_quad.GetComponent<MeshFilter>().sharedMesh;
+			}
+
+			if( m_mesh == null )
+			{
+				CreateMesh();
 			}
 
 			m_verticesBase = m_mesh.vertices;

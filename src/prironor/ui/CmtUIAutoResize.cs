@@ -186,9 +186,11 @@ namespace prironor.ui
 			{
 				m_rectTransform = GetComponent<RectTransform>();
 
-				// Returns without resizing even when the component was found, so the resize
-				// happens on a later call.
-				return;
+				// Without one there is nothing to resize.
+				if( m_rectTransform == null )
+				{
+					return;
+				}
 			}
 
 			m_lastCamAspect = m_camera.aspect;

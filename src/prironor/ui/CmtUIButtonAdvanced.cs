@@ -279,7 +279,7 @@ namespace prironor.ui
 				else if (!m_bCanHoldOutside)
 				{
 					// Without hold-outside, sliding off the button or onto another element cancels
-					// the press.
+					// the press; on the button the position follows the touch.
 					CmtUIEventSystem.UIHit hit = m_eventSystem.RayTest(m_touch.position);
 
 					if (hit.element == null)
@@ -289,6 +289,10 @@ namespace prironor.ui
 					else if (hit.element != this)
 					{
 						OnCancel();
+					}
+					else
+					{
+						m_vecInputPos = hit.vecPosRel;
 					}
 				}
 				else

@@ -145,10 +145,9 @@ namespace prironor.ui
 							cachedDelegate = Delegate.CreateDelegate(typeof(Action<SmtUIInputEvent>), m_target, method);
 							m_actionInputEvent = cachedDelegate as Action<SmtUIInputEvent>;
 						}
-						else
+						else if (paramType == typeof(object[]))
 						{
-							// CreateDelegate throws ArgumentException if the method's parameter
-							// cannot bind to Action<object[]>.
+							// An overload taking another type is passed over.
 							cachedDelegate = Delegate.CreateDelegate(typeof(Action<object[]>), m_target, method);
 						}
 					}

@@ -98,7 +98,9 @@ namespace prironor.ui {
 			{
 				if (!m_consoleTxt[i].IsShow() && !m_consoleTxt[i].IsTrans())
 				{
-					ClearLine(i);
+					// Its lines are not counted yet, and the next entry moves into its slot.
+					m_totalLines += m_consoleTxt[i].GetLines();
+					ClearLine(i--);
 				}
 				else if (m_consoleTxt[i].IsShow())
 				{
@@ -193,7 +195,7 @@ namespace prironor.ui {
 
 		public void ClearConsole()
 		{
-			for (int i = 0; i < m_maxMessages; i++)
+			for (int i = 0; i < m_consoleTxtCount; i++)
 			{
 				if (m_consoleTxt[i])
 					m_textPool.FreeObj(m_consoleTxt[i]);
@@ -211,7 +213,7 @@ namespace prironor.ui {
 			for (i = 0; i < idx; i++)
 			{
 				Vector3 pos = m_consoleTxt[i].transform.localPosition;
-				pos.y -= m_consoleTxt[i+1].GetLineHeight() * m_lineOffset * m_consoleTxt[idx].GetLines(); 
+				pos.y -= (m_direction == eDirection.UP ? 1.0f : -1.0f) * m_consoleTxt[i+1].GetLineHeight() * m_lineOffset * m_consoleTxt[idx].GetLines(); 
 				m_consoleTxt[i].transform.localPosition = pos;
 			}
 

@@ -78,9 +78,8 @@ namespace prironor.ui {
           m_uiText.Text = m_currText;
         } else {
           m_currTime += Time.deltaTime;
-          // Show() without a duration stores -1, which is always below m_currTime, so an auto-hide
-          // line would hide on the first frame after printing.
-          if (m_bAutoHide && m_showTime <= m_currTime) {
+          // Show() without a duration stores -1: no set time, so the line stays until hidden.
+          if (m_bAutoHide && m_showTime >= 0 && m_showTime <= m_currTime) {
             this.Hide();
             return;
           }

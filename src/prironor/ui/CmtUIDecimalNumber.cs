@@ -19,7 +19,7 @@ namespace prironor.ui {
       this.SetValue(value);
 
       // Set decimal number.
-      decimal decOnly = dec - Math.Floor(dec);
+      decimal decOnly = Math.Abs(dec - Math.Truncate(dec));
       int decCount = m_uiSpriteDecimal.Length;
 
       for (int index = 0; index < decCount; ++index) {
@@ -46,7 +46,7 @@ namespace prironor.ui {
     }
 
     public void Update() {
-      if (Input.GetKeyDown(KeyCode.A)) {
+      if (Application.isEditor && Input.GetKeyDown(KeyCode.A)) {
         SetDecimal((decimal)12.1);
       }
     }

@@ -253,11 +253,11 @@ namespace prironor.ui
 				if( m_resizeMode == eResizeMode.SCALE){
 					Vector3 scale = m_scaleTarget.transform.localScale;
 					if( m_orientation == eOrientation.HORIZONTAL){
-						scale.x = val;
+						scale.x = val * m_scaleFactor;
 					}else if( m_orientation == eOrientation.VERTICAL) {
-						scale.y = val;
+						scale.y = val * m_scaleFactor;
 					}
-					m_scaleTarget.transform.localScale = scale * m_scaleFactor;
+					m_scaleTarget.transform.localScale = scale;
 				
 				}else if( m_resizeMode == eResizeMode.UV){
 					//メッシュリピーターが見つかってない場合はINITを呼び出して更新かける。
@@ -272,7 +272,7 @@ namespace prironor.ui
 							m_repeater.SetTilingY( val* m_scaleFactor);
 						}
 					}
-					else{
+					else if(m_scaleTarget.GetComponent<CmtQuadRepeater>() != null){
 						Init ();    //メッシュ初期化
 					}
 				

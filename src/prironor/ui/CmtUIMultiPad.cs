@@ -106,7 +106,7 @@ namespace prironor.ui
 				m_zoomVelo = m_zoom - m_zoomPrev;
 				m_zoomPrev = m_zoom;
 				
-				m_zoomList.Add(m_zoom);
+				m_zoomList.Add(m_zoomVelo);
 				if(m_zoomList.Count > m_smoothMaxSample)
 				{
 					m_zoomList.RemoveAt(0);
@@ -226,6 +226,11 @@ namespace prironor.ui
 			if(m_touchCount == 0)
 			{
 				base.OnRelease();
+				// As the drag speed: the mean of the recent zoom speeds is added to any still decaying.
+				for(int i=0; i<m_zoomList.Count; i++)
+				{
+					m_zoomSmooth += m_zoomList[i] / m_zoomList.Count;
+				}
 			}
 			else if(m_touchCount == 1)
 			{

@@ -102,7 +102,7 @@ namespace prironor.ui
 			
 			if(!m_bShowLeadingZeros)
 			{
-				if(m_textAlign != eTextAlign.LEFT)
+				if(m_alignRoot != null)
 				{
 					// Shifts left by the hidden digits; 3 slots showing 42 at 10 units each gives
 					// -10, or -5 when centered.

@@ -184,6 +184,10 @@ namespace prironor.ui
 					StartTransition(m_transitionHide);
 				}
 				break;
+			case CmtUIPanel.eState.HIDE:
+				// Hidden, the object is deactivated; showing activates it again.
+				SetVisible(false);
+				break;
 			}
 			
 		}

@@ -263,9 +263,7 @@ namespace prironor.ui
 			{
 				case eUITransitionType.COLOR:
 				{
-					// Color lerps from the configured start, not from the captured actual start,
-					// so FromStart has no effect on color.
-					m_colorCurrent = CmtColor.Lerp( m_colorStart, m_colorEnd, progress );
+					m_colorCurrent = CmtColor.Lerp( m_colorStartActual, m_colorEnd, progress );
 
 					if( m_element != null )
 					{
