@@ -15,8 +15,8 @@ public class CoinNumber : MonoBehaviour
 	{
 		// Works on instantiated copies of the prefab fields, so changes never alter the shared
 		// prefabs.
-		m_SObjSkinNumber = Instantiate( m_ObjSkinNumber ) as SkinNumber;
-		m_TObjClover = Instantiate( m_TexClover ) as Tex;
+		m_SObjSkinNumber = Instantiate( m_ObjSkinNumber );
+		m_TObjClover = Instantiate( m_TexClover );
 		
 		// Six-digit counter.
 		m_SObjSkinNumber.setDigit( 6, false );

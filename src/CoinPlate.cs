@@ -18,8 +18,8 @@ public class CoinPlate : MonoBehaviour
 
 	void Awake()
 	{
-		m_SObjSkinNumber = Instantiate( m_ObjSkinNumber ) as SkinNumber;
-		m_TObjPlate = Instantiate( m_TexPlate ) as Tex;
+		m_SObjSkinNumber = Instantiate( m_ObjSkinNumber );
+		m_TObjPlate = Instantiate( m_TexPlate );
 		
 		// Nine digits right-aligned; setNumber clamps to 999999999 so the value always fits.
 		m_SObjSkinNumber.setDigit( 9, false );

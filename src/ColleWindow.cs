@@ -120,10 +120,10 @@ public class ColleWindow : MonoBehaviour
 	void Awake ()
 	{
 		for (int i = 0; i < cWindowNum; i++) {
-			m_TObjWindow [i] = Instantiate (m_TexWindow) as Tex;
+			m_TObjWindow [i] = Instantiate (m_TexWindow);
 			m_TObjWindow [i].setPriority (cPri - 1);
 		}
-		m_TObjTitle = Instantiate (m_TexTitle) as Tex;
+		m_TObjTitle = Instantiate (m_TexTitle);
 		m_TObjTitle.setPriority (cPri - 1);
 		m_TObjTitle.setPositionY (cTitlePosY);
 

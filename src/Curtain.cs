@@ -12,7 +12,7 @@ public class Curtain : MonoBehaviour
 		// Index 0 is the right half and index 1 the left, matching eType. The halves start at
 		// their open positions; the right one takes priority 101 and the left 100.
 		for (int i = 0; i < cNum; i++) {
-			m_TObjCurtain [i] = Instantiate (m_TexCurtain) as Tex;
+			m_TObjCurtain [i] = Instantiate (m_TexCurtain);
 			m_TObjCurtain [i].setPosition (cPositionOpen [i]);
 			m_TObjCurtain [i].setTexId (i);
 			m_TObjCurtain [i].setPriority (101f - i);

@@ -106,13 +106,13 @@ public class Join : MonoBehaviour {
 		// ウィンドウ
 		pos.x = 0f;
 		pos.y = 460f;
-		m_TObjWindow = Instantiate(m_TexWindow) as WindowConv;		// おじさんウィンドウオブジェクト初期化
+		m_TObjWindow = Instantiate(m_TexWindow);		// おじさんウィンドウオブジェクト初期化
 		m_TObjWindow.init(5);										// 状態パラメータ初期化
 		m_TObjWindow.setPriority(98f);								// おじさんウィンドウプライオリティ
 		m_TObjWindow.setPosition(pos);								// おじさんウィンドウポジションセット
 
 		// 結果表示文字
-		m_TObjResultText = Instantiate(m_TexResultText) as Tex;		// 結果表示文字オブジェクト初期化
+		m_TObjResultText = Instantiate(m_TexResultText);		// 結果表示文字オブジェクト初期化
 		m_TObjResultText.setPriority(91f);							// 結果表示文字プライオリティ
 		m_TObjResultText.setPositionY(-240f);						// 結果表示文字ポジションセット
 
@@ -135,7 +135,7 @@ public class Join : MonoBehaviour {
 		pos.x = cWinPosY;
 		pos.y = cOG3PosX;
 		for (i = 0; i < 10; i++) {
-			m_TObjOG3No[i] = Instantiate(m_ObjSkinNumber) as SkinNumber;			// おじさんオブジェクト初期化
+			m_TObjOG3No[i] = Instantiate(m_ObjSkinNumber);			// おじさんオブジェクト初期化
 			m_TObjOG3No[i].setDigit(2);
 			m_TObjOG3No[i].setPriority(95f);							// おじさんプライオリティ
 			m_TObjOG3No[i].setScale(0.65f);								// おじさん表示サイズ調整
@@ -154,7 +154,7 @@ public class Join : MonoBehaviour {
 		// タイマー
 		pos.x = 0f;
 		pos.y = 135f;
-		m_TObjTimerBase = Instantiate(m_TexTimerBase) as Tex;		// タイマー表示オブジェクト初期化
+		m_TObjTimerBase = Instantiate(m_TexTimerBase);		// タイマー表示オブジェクト初期化
 		m_TObjTimerBase.setPriority(86f);							// タイマー表示プライオリティ
 		m_TObjTimerBase.setPosition(pos);							// タイマー表示ポジションセット
 
@@ -162,19 +162,19 @@ public class Join : MonoBehaviour {
 		// stretches it from there.
 		pos.x -= 145f;
 		pos.y += 10f;
-		m_TObjTimerBar = Instantiate(m_TexTimerBar) as Tex;			// タイマーバー表示オブジェクト初期化
+		m_TObjTimerBar = Instantiate(m_TexTimerBar);			// タイマーバー表示オブジェクト初期化
 		m_TObjTimerBar.setPriority(84f);							// タイマーバー表示プライオリティ
 		m_TObjTimerBar.setPosition(pos);							// タイマーバー表示ポジションセット
 
-		m_SObjTimer = Instantiate(m_ObjSkinNumber) as SkinNumber;	// 時刻表示オブジェクト初期化
+		m_SObjTimer = Instantiate(m_ObjSkinNumber);	// 時刻表示オブジェクト初期化
 		m_SObjTimer.setDigit(2);
 		m_SObjTimer.setPriority(83f);
 		m_SObjTimer.setZero(true);
 
 		m_TimerEnable = false;
 
-		m_ObjAddTimer = Instantiate(m_TexNumber) as Tex;			// -増分表示オブジェクト初期化
-		m_TObjMark = Instantiate(m_TexMark) as Tex;					// -表示オブジェクト初期化
+		m_ObjAddTimer = Instantiate(m_TexNumber);			// -増分表示オブジェクト初期化
+		m_TObjMark = Instantiate(m_TexMark);					// -表示オブジェクト初期化
 	}
 
 	// 終了処理

@@ -70,7 +70,7 @@ public class Open : MonoBehaviour {
 		pos.y = 20f;
 		for (i = 0; i < 3; i++) {
 			pos.x = -170f + 170f * i;
-			m_TObjOpenChara[i] = Instantiate(m_TexOpenChara) as Tex;			// おじさん表示オブジェクト初期化
+			m_TObjOpenChara[i] = Instantiate(m_TexOpenChara);			// おじさん表示オブジェクト初期化
 			m_TObjOpenChara[i].setPriority(cPriority - 11f);					// おじさん表示プライオリティセット
 			// Texture 52 is the closed-box image; startOpen sets it again so a reopened screen
 			// hides the earlier result.
@@ -82,7 +82,7 @@ public class Open : MonoBehaviour {
 			pos.x += 50f;														// おじさんNEW宝箱表示位置調整
 			pos.y += 60f;
 
-			m_TObjNew[i] = Instantiate(m_TexNew) as Tex;						// おじさんNEW宝箱表示オブジェクト初期化
+			m_TObjNew[i] = Instantiate(m_TexNew);						// おじさんNEW宝箱表示オブジェクト初期化
 			m_TObjNew[i].setPriority(cPriority - 12f);							// おじさんNEW宝箱表示プライオリティセット
 			m_TObjNew[i].setPosition(pos);										// おじさんNEW宝箱表示位置セット
 			
@@ -92,7 +92,7 @@ public class Open : MonoBehaviour {
 
 		pos.x = 0f;
 		pos.y = 250f;
-		m_TObjWindow = Instantiate(m_TexWindow) as WindowConv;		// おじさん表示オブジェクト初期化
+		m_TObjWindow = Instantiate(m_TexWindow);		// おじさん表示オブジェクト初期化
 		m_TObjWindow.init(7);										// 状態パラメータ初期化
  		// Lower priority than the boxes, text and coin display (cPriority - 11/-12), the same
  		// ordering Join's setPriority keeps, so the window is placed behind them.
@@ -100,19 +100,19 @@ public class Open : MonoBehaviour {
 		m_TObjWindow.setPosition(pos);								// おじさん表示位置セット
 
 		pos.y = 180f;
-		m_TObjOpenText = Instantiate(m_TexOpenText) as Tex;		// おじさんウィンドウオブジェクト初期化
+		m_TObjOpenText = Instantiate(m_TexOpenText);		// おじさんウィンドウオブジェクト初期化
 		m_TObjOpenText.setPriority(cPriority - 11f);				// プライオリティ
 		m_TObjOpenText.setPosition(pos);							// おじさんウィンドウポジションセット
 
 		pos.x -= 70f;
 		pos.y -= 40f;
-		m_TObjClover = Instantiate(m_TexClover) as Tex;
+		m_TObjClover = Instantiate(m_TexClover);
 		m_TObjClover.setPriority(cPriority - 11f);
 		m_TObjClover.setSizeScale(0.7f);
 		m_TObjClover.setPosition(pos);
 
 		pos.x += 37.5f;
-		m_SObjNumber = Instantiate(m_ObjSkinNumber) as SkinNumber;			// 時刻表示オブジェクト初期化
+		m_SObjNumber = Instantiate(m_ObjSkinNumber);			// 時刻表示オブジェクト初期化
 		m_SObjNumber.setPriority(cPriority - 11f);
 		m_SObjNumber.setDigit(4);
 		m_SObjNumber.setDigitRight(true);

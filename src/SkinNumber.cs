@@ -65,7 +65,7 @@ public class SkinNumber : MonoBehaviour {
 		if (m_Digit == 0) {
 			m_Digit = digit;
 			for (int i = 0; i < m_Digit; i++) {
-				m_TObjNumber[i] = Instantiate(m_TexNumber) as Tex;				// -表示オブジェクト初期化
+				m_TObjNumber[i] = Instantiate(m_TexNumber);				// -表示オブジェクト初期化
 			}
 		}
 	}

@@ -68,9 +68,9 @@ public class SmallNumber : MonoBehaviour {
 		if (m_Digit == 0) {
 			m_Digit = digit;
 			for (int i = 0; i < m_Digit; i++) {
-				m_TObjNumber[i] = Instantiate(m_TexNumber) as Tex;				// -表示オブジェクト初期化
+				m_TObjNumber[i] = Instantiate(m_TexNumber);				// -表示オブジェクト初期化
 			}
-			m_TObjMark = Instantiate(m_TexMark) as Tex;							// -表示オブジェクト初期化
+			m_TObjMark = Instantiate(m_TexMark);							// -表示オブジェクト初期化
 		}
 
 		// Right alignment is always forced on, overriding any earlier setDigitRight(false).

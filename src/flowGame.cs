@@ -121,7 +121,7 @@ public class flowGame : MonoBehaviour
 		//送り生成。
 		for (int i = 0; i < Status.cUtageOG3Max; i++)
 		{
-			m_TObjOG3[i] = (Tex)Instantiate(m_TexOG3);
+			m_TObjOG3[i] = Instantiate(m_TexOG3);
 			m_TObjOG3[i].setTexId(Status.getUtageOG3(i));
 			m_TObjOG3[i].setSizeScale(0.6f);
 			m_TObjOG3[i].setSize(new Vector2(165.0f, 175.0f));
@@ -138,11 +138,11 @@ public class flowGame : MonoBehaviour
 		//送りの得点表示生成。
 		for (int i = 0; i < Status.cUtageOG3Max; i++)
 		{
-			m_SObjOG3Point[i] = (SkinNumber)Instantiate(m_ObjRedNumber);
+			m_SObjOG3Point[i] = Instantiate(m_ObjRedNumber);
 			m_SObjOG3Point[i].setDigit(4, false);
-			m_TObjMark[i] = (Tex)Instantiate(m_TexMark);
+			m_TObjMark[i] = Instantiate(m_TexMark);
 			m_TObjMark[i].setSizeScale(0.8f);
-			m_TObjClover[i] = (Tex)Instantiate(m_TexClover);
+			m_TObjClover[i] = Instantiate(m_TexClover);
 			m_TObjClover[i].setSizeScale(0.5f);
 			m_OG3PointCounter[i] = 0.0f;
 		}
@@ -150,7 +150,7 @@ public class flowGame : MonoBehaviour
 		//正解不正解アニメーション。
 		for (int i = 0; i < Status.cUtageOG3Max; i++)
 		{
-			m_TObjAnswer[i] = (Tex)Instantiate(m_TexAnswer);
+			m_TObjAnswer[i] = Instantiate(m_TexAnswer);
 			m_TObjAnswer[i].setSizeScale(1.1f);
 			m_Answer[i] = false;
 			m_AnswerRotEnd[i] = false;
@@ -158,7 +158,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//おたごて表示生成。
-		m_TObjUtage = (Tex)Instantiate(m_TexUtage);
+		m_TObjUtage = Instantiate(m_TexUtage);
 		m_TObjUtage.setPriority(185.0f);
 		{
 			Vector2 pos;
@@ -166,7 +166,7 @@ public class flowGame : MonoBehaviour
 			pos.y = 523.0f;
 			m_TObjUtage.setPosition(pos);
 		}
-		m_SObjUtage = (SkinNumber)Instantiate(m_ObjSKinNumber);
+		m_SObjUtage = Instantiate(m_ObjSKinNumber);
 		m_SObjUtage.setDigit(2, false);
 		m_SObjUtage.setDigitRight(true);
 		m_SObjUtage.setPriority(184.0f);
@@ -178,7 +178,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//コイン表示の生成。
-		m_PObjCoin = (CoinPlate)Instantiate(m_ObjCoinPlate);
+		m_PObjCoin = Instantiate(m_ObjCoinPlate);
 		m_PObjCoin.setPriority(185.0f);
 		m_PObjCoin.setTexId(1);
 		{
@@ -189,7 +189,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//ポーズボタン生成。
-		m_TObjPauseBtn = (Tex)Instantiate(m_TexPauseBtn);
+		m_TObjPauseBtn = Instantiate(m_TexPauseBtn);
 		m_TObjPauseBtn.setPriority(185.0f);
 		{
 			Vector2 pos;
@@ -205,7 +205,7 @@ public class flowGame : MonoBehaviour
 			Vector2 pos;
 			pos.x = 0.0f;
 			pos.y = -15.0f;
-			m_TObjStop = (Tex)Instantiate(m_TexStop);
+			m_TObjStop = Instantiate(m_TexStop);
 			m_TObjStop.setPriority(185.0f);
 			m_TObjStop.setPosition(pos);
 		}
@@ -215,11 +215,11 @@ public class flowGame : MonoBehaviour
 			Vector2 pos;
 			pos.x = -260.0f;
 			pos.y = 90.0f;
-			m_SObjTime = (SmallNumber)Instantiate(m_objSmallNumber);
+			m_SObjTime = Instantiate(m_objSmallNumber);
 			m_SObjTime.setDigit(3);
 			m_SObjTime.setPriority(cUtagePri);
 			m_SObjTime.setPosition(pos);
-			m_TObjTimeMark = (Tex)Instantiate(m_TexMark);
+			m_TObjTimeMark = Instantiate(m_TexMark);
 			m_TObjTimeMark.setPriority(cUtagePri);
 			pos.x += 5.0f;
 			pos.y += 4.0f;

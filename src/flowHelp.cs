@@ -61,7 +61,7 @@ public class flowHelp : MonoBehaviour
 	void Awake()
 	{
 		//戻るボタン生成。
-		m_TObjBackBtn = (Tex)Instantiate(m_TexBack);
+		m_TObjBackBtn = Instantiate(m_TexBack);
 		m_TObjBackBtn.setPriority(cPri - 1.0f);
 		{
 			Vector2 pos;
@@ -73,31 +73,31 @@ public class flowHelp : MonoBehaviour
 		m_TObjBackBtn.setButtonAnime(true);
 
 		//ヘルプ説明文生成。
-		m_TObjHelp = (Tex)Instantiate(m_TexHelp);
+		m_TObjHelp = Instantiate(m_TexHelp);
 		m_TObjHelp.setPriority(cPri);
 
 		Vector2 vec2;
 		//ヘルプ画面現在位置生成。
 		vec2.x = -165.0f;
 		vec2.y = 430.0f;
-		m_SObjNowPage = (SkinNumber)Instantiate(m_ObjSkinNumber);
+		m_SObjNowPage = Instantiate(m_ObjSkinNumber);
 		m_SObjNowPage.setDigit(1, false);
 		m_SObjNowPage.setPriority(cPri - 2.0f);
 		m_SObjNowPage.setPosition(vec2);
-		m_TObjMark = (Tex)Instantiate(m_TexMark);
+		m_TObjMark = Instantiate(m_TexMark);
 		m_TObjMark.setPriority(cPri - 2.0f);
 		vec2.x += 37.5f;
 		m_TObjMark.setPosition(vec2);
 		m_TObjMark.setTexId(3);
 
 		//ヘルプ画面全ページ位置生成。
-		m_SObjTotalPage = (SkinNumber)Instantiate(m_ObjSkinNumber);
+		m_SObjTotalPage = Instantiate(m_ObjSkinNumber);
 		m_SObjTotalPage.setDigit(1, false);
 		m_SObjTotalPage.setPriority(cPri - 2.0f);
 		vec2.x += 37.5f;
 		m_SObjTotalPage.setPosition(vec2);
 
-		m_TObjPageBar = (Tex)Instantiate(m_TexPageBar);
+		m_TObjPageBar = Instantiate(m_TexPageBar);
 		vec2.x = -120.0f;
 		m_TObjPageBar.setPosition(vec2);
 		m_TObjPageBar.setPriority(cPri - 1.0f);
@@ -109,7 +109,7 @@ public class flowHelp : MonoBehaviour
 		m_ArrowCount = 0;
 		for (int i = 0; i < cArrowNum; i++) 
 		{
-			m_TObjArrow[i] = (Tex)Instantiate(m_TexArrow);
+			m_TObjArrow[i] = Instantiate(m_TexArrow);
 			m_TObjArrow[i].setPriority(cPri - 2.0f);
 			m_TObjArrow[i].setTexId(i);
 			vec2.y = y;

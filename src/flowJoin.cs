@@ -9,7 +9,7 @@ public class flowJoin : MonoBehaviour {
 	private Tex m_TObjText;
 
 	void Awake(){
-		m_TObjText = (Tex)Instantiate (m_TexText);
+		m_TObjText = Instantiate (m_TexText);
 		m_TObjText.setPriority (96.0f);
 		m_TObjText.setPosition (new Vector2 (0, -100.0f));
 	}

@@ -139,7 +139,7 @@ public class flowMenu : MonoBehaviour {
 
 
         for (int loop = 0;loop < cBtnNum;loop ++) {
-            m_TObjBtn[loop] = Instantiate(m_TexBtn) as Tex;
+            m_TObjBtn[loop] = Instantiate(m_TexBtn);
             // The texture id equals the button index, so the atlas order must follow eBtn.
             m_TObjBtn[loop].setTexId(loop);
             m_TObjBtn[loop].setPriority(cTitlePriority - 2.0f);
@@ -150,7 +150,7 @@ public class flowMenu : MonoBehaviour {
         }
 
 
-        m_TObjToggleBgmBtn = Instantiate(m_TexToggleBgmBtn) as Tex;
+        m_TObjToggleBgmBtn = Instantiate(m_TexToggleBgmBtn);
         m_TObjToggleBgmBtn.setPriority(cTitlePriority - 2.0f);
         m_TObjToggleBgmBtn.setPosition(new Vector2(-235.0f, -370.0f));
         m_TObjToggleBgmBtn.setUpdateEnable(true);
@@ -158,11 +158,11 @@ public class flowMenu : MonoBehaviour {
 
 
 
-        m_TObjTitle    = Instantiate(m_TexTitle) as Tex;
+        m_TObjTitle    = Instantiate(m_TexTitle);
         m_TObjTitle.setPriority(cTitlePriority - 2.0f);
         m_TObjTitle.setPosition(new Vector2(0.0f, +500.0f));
 
-        m_PObjCoin     = Instantiate(m_ObjCoinPlate) as CoinPlate;
+        m_PObjCoin     = Instantiate(m_ObjCoinPlate);
         m_PObjCoin.setPriority(cTitlePriority - 2.0f);
         m_PObjCoin.setPosition(new Vector2(-100.0f, +428.0f));
         m_PObjCoin.setNumber(m_CoinCount);

@@ -100,7 +100,7 @@ public class flowRanking : MonoBehaviour {
     //==============================================================
     void Awake() {
 
-        m_TObjBackBtn = Instantiate(m_TexBack) as Tex;
+        m_TObjBackBtn = Instantiate(m_TexBack);
         m_TObjBackBtn.setPriority(cWinPri);
         Vector2 pos;
         pos.x = 0.0f;
@@ -116,7 +116,7 @@ public class flowRanking : MonoBehaviour {
         float[]  xp = new float[]{ -287.5f, +287.5f };
         m_ArrowCount = 0;
         for(int loop = 0;loop < cArrowNum;loop ++) {
-           m_TObjArrow[loop] = Instantiate(m_TexArrow) as Tex;
+           m_TObjArrow[loop] = Instantiate(m_TexArrow);
            m_TObjArrow[loop].setPriority(cWinPri - 2.0f);
            m_TObjArrow[loop].setTexId(loop);
            pos.y = yp;
@@ -130,7 +130,7 @@ public class flowRanking : MonoBehaviour {
         // Title
         pos.x = 0.0f;
         pos.y = 490.0f;
-        m_TObjTitle    = Instantiate(m_TexTitle) as Tex;
+        m_TObjTitle    = Instantiate(m_TexTitle);
         m_TObjTitle.setPriority(cWinPri);
         m_TObjTitle.setPosition(pos);
 
@@ -139,7 +139,7 @@ public class flowRanking : MonoBehaviour {
         for(int loop = 0;loop < cDecoNum;loop ++) {
             // Gives x = -230 and +230, a pair mirrored around the center.
             pos.x = -230.0f + loop * 460;
-            m_TObjDeco[loop] = Instantiate(m_TexDeco) as Tex;
+            m_TObjDeco[loop] = Instantiate(m_TexDeco);
             m_TObjDeco[loop].setPriority(cWinPri - 1.0f);
             m_TObjDeco[loop].setPosition(pos);
             m_TObjDeco[loop].setTexId(loop);
@@ -152,7 +152,7 @@ public class flowRanking : MonoBehaviour {
             new Vector2(0.0f, 395.0f)
         };
         for(int loop = 0;loop < cRankNum;loop ++) {
-            m_TObjWindow[loop] = Instantiate(m_TexWindow) as WindowConv;
+            m_TObjWindow[loop] = Instantiate(m_TexWindow);
         }
         // init arguments differ per window; the values follow the layout of each page and are
         // passed to WindowConv unchanged.
@@ -168,7 +168,7 @@ public class flowRanking : MonoBehaviour {
         // WindowText
         pos.x = -220.0f;
         for(int loop = 0;loop < cRankNum;loop ++) {
-            m_TObjRank[loop] = Instantiate(m_TexRank) as Tex;
+            m_TObjRank[loop] = Instantiate(m_TexRank);
             m_TObjRank[loop].setPriority(cWinPri - 1.0f);
             m_TObjRank[loop].setTexId(loop);
             m_TObjRank[loop].setPosition(pos);
@@ -177,12 +177,12 @@ public class flowRanking : MonoBehaviour {
             // -142).
             pos.y = +320.0f - loop * 172.0f;
             pos.x = -117.0f;
-            m_TObjClover[loop] = Instantiate(m_TexIcon) as Tex;
+            m_TObjClover[loop] = Instantiate(m_TexIcon);
             m_TObjClover[loop].setPriority(cWinPri - 1.0f);
             m_TObjClover[loop].setPosition(pos);
 
             pos.x = -50.0f;
-            m_SObjClover[loop] = Instantiate(m_ObjSkinNumber) as SkinNumber;
+            m_SObjClover[loop] = Instantiate(m_ObjSkinNumber);
             m_SObjClover[loop].setDigit(7);
             m_SObjClover[loop].setDigitRight(true);
             m_SObjClover[loop].setPriority(cWinPri - 1.0f);
@@ -190,33 +190,33 @@ public class flowRanking : MonoBehaviour {
 
 
             pos.x = +240.0f;
-            m_TObjTextClover[loop] = Instantiate(m_TexTextCST) as Tex;
+            m_TObjTextClover[loop] = Instantiate(m_TexTextCST);
             m_TObjTextClover[loop].setPriority(cWinPri - 1.0f);
             m_TObjTextClover[loop].setPosition(pos);
 
             pos.y = +320.0f - loop * 231.0f;
             pos.x = -80.0f;
-            m_TObjStage[loop] = Instantiate(m_TexIcon) as Tex;
+            m_TObjStage[loop] = Instantiate(m_TexIcon);
             m_TObjStage[loop].setPriority(cWinPri - 1.0f);
             m_TObjStage[loop].setTexId(1);
             m_TObjStage[loop].setPosition(pos);
             // The touch row sits 75 below the stage row; the next line restores pos.y for the
             // following items.
             pos.y -= 75.0f;
-            m_TObjTouch[loop] = Instantiate(m_TexIcon) as Tex;
+            m_TObjTouch[loop] = Instantiate(m_TexIcon);
             m_TObjTouch[loop].setPriority(cWinPri - 1.0f);
             m_TObjTouch[loop].setTexId(2);
             m_TObjTouch[loop].setPosition(pos);
             pos.y += 75.0f;
 
             pos.x = -10.0f;
-            m_SObjStage[loop] = Instantiate(m_ObjSkinNumber) as SkinNumber;
+            m_SObjStage[loop] = Instantiate(m_ObjSkinNumber);
             m_SObjStage[loop].setDigit(3);
             m_SObjStage[loop].setDigitRight(true);
             m_SObjStage[loop].setPriority(cWinPri - 1.0f);
             m_SObjStage[loop].setPosition(pos);
             pos.y -= 75.0f;
-            m_SObjTouch[loop] = Instantiate(m_ObjSkinNumber) as SkinNumber;
+            m_SObjTouch[loop] = Instantiate(m_ObjSkinNumber);
             m_SObjTouch[loop].setDigit(4);
             m_SObjTouch[loop].setDigitRight(true);
             m_SObjTouch[loop].setPriority(cWinPri - 1.0f);
@@ -224,13 +224,13 @@ public class flowRanking : MonoBehaviour {
             pos.y += 75.0f;
 
             pos.x = 185.0f;
-            m_TObjTextStage[loop] = Instantiate(m_TexTextCST) as Tex;
+            m_TObjTextStage[loop] = Instantiate(m_TexTextCST);
             m_TObjTextStage[loop].setPriority(cWinPri - 1.0f);
             m_TObjTextStage[loop].setTexId(1);
             m_TObjTextStage[loop].setPosition(pos);
             // The touch label is shifted 18 right of the stage label.
             pos.x += 18.0f; pos.y -= 75.0f;
-            m_TObjTextTouch[loop] = Instantiate(m_TexTextCST) as Tex;
+            m_TObjTextTouch[loop] = Instantiate(m_TexTextCST);
             m_TObjTextTouch[loop].setPriority(cWinPri - 1.0f);
             m_TObjTextTouch[loop].setTexId(2);
             m_TObjTextTouch[loop].setPosition(pos);
@@ -241,19 +241,19 @@ public class flowRanking : MonoBehaviour {
         // Touchテキスト
         pos.x = -50.0f;
         pos.y = -210.0f;
-        m_TObjText = Instantiate(m_TexText) as Tex;
+        m_TObjText = Instantiate(m_TexText);
         m_TObjText.setPriority(cWinPri - 1.0f);
         m_TObjText.setPosition(pos);
 
 
         pos.x = -175.0f;
         pos.y = -280.0f;
-        m_TObjTotalClover = Instantiate(m_TexIcon) as Tex;
+        m_TObjTotalClover = Instantiate(m_TexIcon);
         m_TObjTotalClover.setPriority(cWinPri - 1.0f);
         m_TObjTotalClover.setPosition(pos);
 
         pos.x = -100.0f; pos.y -= 1.0f;
-        m_SObjTotal = Instantiate(m_ObjSkinNumber) as SkinNumber;
+        m_SObjTotal = Instantiate(m_ObjSkinNumber);
         // Nine digits for the total, against seven for each clover score.
         m_SObjTotal.setDigit(9);
         m_SObjTotal.setDigitRight(true);

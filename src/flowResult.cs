@@ -198,7 +198,7 @@ public class flowResult : MonoBehaviour
             // mark sits 85 above the icon.
             position.y = 350f - i * 180f;
 
-			m_TObjWindow[i] = Instantiate(m_TexWindow) as WindowConv;
+			m_TObjWindow[i] = Instantiate(m_TexWindow);
             m_TObjWindow[i].init(2);
 			m_TObjWindow[i].setPriority( cPriority );
 			m_TObjWindow[i].setPosition( position );
@@ -206,7 +206,7 @@ public class flowResult : MonoBehaviour
             position.x = -210f;
             position.y -= 35;
 
-            m_TObjIcon[i] = Instantiate(m_TexIcon) as Tex;
+            m_TObjIcon[i] = Instantiate(m_TexIcon);
 			m_TObjIcon[i].setPriority( cPriority - 1 );
             m_TObjIcon[i].setTexId( i );
             m_TObjIcon[i].setPosition(position);
@@ -214,28 +214,28 @@ public class flowResult : MonoBehaviour
             position.x = 200f;
             position.y += 85;
 
-            m_TObjHiScoreS[i] = Instantiate(m_TexHiScoreS) as Tex;
+            m_TObjHiScoreS[i] = Instantiate(m_TexHiScoreS);
             m_TObjHiScoreS[i].setPriority(cPriority - 1);
             m_TObjHiScoreS[i].setPosition(position);
 
-			m_TObjText[i] = Instantiate(m_TexText) as Tex;
+			m_TObjText[i] = Instantiate(m_TexText);
 			m_TObjText[i].setPriority( cPriority - 1 );
             m_TObjText[i].setTexId(i);
 			m_TObjText[i].setPosition( textPosition[i] );
 
-			m_SObjNumber[i] = Instantiate( m_ObjSkinNumber ) as SkinNumber;
+			m_SObjNumber[i] = Instantiate( m_ObjSkinNumber );
             m_SObjNumber[i].setPriority(cPriority - 1);
             m_SObjNumber[i].setDigit(DigitOfsBtn[i],false);
             m_SObjNumber[i].setDigitRight(true);
             m_SObjNumber[i].setPosition( numofs[i] ); 
 		}
 
-        m_TObjHiScore = Instantiate(m_TexHiScore) as Tex;
+        m_TObjHiScore = Instantiate(m_TexHiScore);
         m_TObjHiScore.setPriority(cPriority);
         m_TObjHiScore.setPositionY(-280f);
 
 		for( int i = 0; i < cBtnNum; ++ i ) {
-            m_TObjBtn[i] = Instantiate(m_TexBtn) as Tex;
+            m_TObjBtn[i] = Instantiate(m_TexBtn);
             m_TObjBtn[i].setPriority(cPriority);
             m_TObjBtn[i].setTexId(i);
             m_TObjBtn[i].setPosition(btnPositon[i]);
@@ -244,7 +244,7 @@ public class flowResult : MonoBehaviour
 			m_TObjBtn[i].setButtonAnime( true );
 		}
 
-        m_TObjWinTitle = Instantiate(m_TexWinTitle) as Tex;
+        m_TObjWinTitle = Instantiate(m_TexWinTitle);
         m_TObjWinTitle.setPriority(cPriority);
         m_TObjWinTitle.setPositionY(490f);
 	}

@@ -238,7 +238,7 @@ public class flowTitle : MonoBehaviour {
         // ボタンの配置
         for (int i = 0; i < cBtnNum; i++)
         {
-            m_TObjBtn[i] = Object.Instantiate(m_TexBtn) as Tex;
+            m_TObjBtn[i] = Object.Instantiate(m_TexBtn);
             m_TObjBtn[i].setTexId(i);
             m_TObjBtn[i].setSize(cBtnSize[i]);
             m_TObjBtn[i].setPriority(cTitlePriority-2);
@@ -248,20 +248,20 @@ public class flowTitle : MonoBehaviour {
         }
 
         // 音ON/OFFボタンの配置
-        m_TObjToggleBgmBtn=Object.Instantiate(m_TexToggleBgmBtn) as Tex;
+        m_TObjToggleBgmBtn=Object.Instantiate(m_TexToggleBgmBtn);
         m_TObjToggleBgmBtn.setPriority(cTitlePriority - 2);
         m_TObjToggleBgmBtn.setPosition(-(320f-80f),-15);
         m_TObjToggleBgmBtn.setUpdateEnable(true);
         m_TObjToggleBgmBtn.setButtonAnime(true);
 
         // タイトルロゴ配置
-        m_TObjTitle = Object.Instantiate(m_TexTitle) as Tex;
+        m_TObjTitle = Object.Instantiate(m_TexTitle);
         m_TObjTitle.setPriority(cTitlePriority - 2);
         m_TObjTitle.setPosition(0, 300);
         m_TObjTitle.setUpdateEnable(true);
 
         // 著作権車カクを画面左下に
-        m_TObjCopyright = Object.Instantiate(m_TexCopyright) as Tex;
+        m_TObjCopyright = Object.Instantiate(m_TexCopyright);
         m_TObjCopyright.setPriority(cTitlePriority - 2);
         m_TObjCopyright.setPosition(-160, -395);
         m_TObjCopyright.setUpdateEnable(true);
@@ -276,20 +276,20 @@ public class flowTitle : MonoBehaviour {
 
         // The priorities are offsets from cTitlePriority that keep each layer distinct. The fade,
         // window and dialog parts use larger offsets than the title buttons.
-        m_TObjFade = Object.Instantiate(m_TexFade) as Tex;
+        m_TObjFade = Object.Instantiate(m_TexFade);
         m_TObjFade.setPriority(cTitlePriority - 20);
         m_TObjFade.setAlpha(0.5f);
 
-        m_TObjQuitWin = Object.Instantiate(m_TexQuitWin) as Tex;
+        m_TObjQuitWin = Object.Instantiate(m_TexQuitWin);
         m_TObjQuitWin.setPriority(cTitlePriority - 21);
 
-        m_TObjQuit = Object.Instantiate(m_TexQuit) as Tex;
+        m_TObjQuit = Object.Instantiate(m_TexQuit);
         m_TObjQuit.setPriority(cTitlePriority - 22);
         m_TObjQuit.setPositionY(cTitlePosY - 10);
 
         for (int i = 0; i < 2; i++)
         {
-            m_TObjYesNo[i] = Object.Instantiate(m_TexYesNo) as Tex;
+            m_TObjYesNo[i] = Object.Instantiate(m_TexYesNo);
             m_TObjYesNo[i].setPriority(cTitlePriority - 22);
             m_TObjYesNo[i].setTexId(i);
             m_TObjYesNo[i].setPosition(cQuitYnPivotPos[i]);
@@ -314,7 +314,7 @@ public class flowTitle : MonoBehaviour {
         {
             // The yes/no textures are reused for the transfer buttons. Index 0 is the accept
             // button and index 1 the cancel button.
-            m_TObjTrans[i] = Object.Instantiate(m_TexYesNo) as Tex;
+            m_TObjTrans[i] = Object.Instantiate(m_TexYesNo);
             m_TObjTrans[i].setPriority(cTitlePriority - 25);
             m_TObjTrans[i].setTexId(i);
             m_TObjTrans[i].setPosition(cDlgTransPivotPos[i]+ ydiff);
@@ -325,7 +325,7 @@ public class flowTitle : MonoBehaviour {
 
             // The dialog buttons get no position here. openDialogindow places them for each dialog
             // type.
-            m_TObjDialog[i] = Object.Instantiate(m_TexYesNo) as Tex;
+            m_TObjDialog[i] = Object.Instantiate(m_TexYesNo);
             m_TObjDialog[i].setPriority(cTitlePriority - 25);
             m_TObjDialog[i].setTexId(i);
             m_TObjDialog[i].setUpdateEnable(true);
@@ -333,20 +333,20 @@ public class flowTitle : MonoBehaviour {
             m_TObjDialog[i].setSize(new Vector2(170, 90));
         }
 
-        m_TObjTransWindow = Object.Instantiate(m_TexWindow) as WindowConv;
+        m_TObjTransWindow = Object.Instantiate(m_TexWindow);
         m_TObjTransWindow.init((int)WindowConv.eTex.trans);
         m_TObjTransWindow.setPosition(new Vector2(0, 380));
         m_TObjTransWindow.setPriority(cTitlePriority - 22);
 
-        m_TObjDialogWindow = Object.Instantiate(m_TexWindow) as WindowConv;
+        m_TObjDialogWindow = Object.Instantiate(m_TexWindow);
         m_TObjDialogWindow.init((int)WindowConv.eTex.normal);
         m_TObjDialogWindow.setPosition(new Vector2(0, 190));
         m_TObjDialogWindow.setPriority(cTitlePriority - 22);
 
-        m_TObjIdTitle = Object.Instantiate(m_TexIdTitle) as Tex;
+        m_TObjIdTitle = Object.Instantiate(m_TexIdTitle);
         m_TObjIdTitle.setPriority(cTitlePriority - 25);
 
-        m_TObjDlgText = Object.Instantiate(m_TexCheck) as Tex;
+        m_TObjDlgText = Object.Instantiate(m_TexCheck);
         m_TObjDlgText.setPriority(cTitlePriority - 25);
         m_TObjDlgText.setPositionY(cTitlePosY);
 
@@ -354,12 +354,12 @@ public class flowTitle : MonoBehaviour {
 
         for (int i = 0; i < (int)eIdText.num; i++)
         {
-            m_TObjId[i] = Object.Instantiate(m_TexId) as Tex;
+            m_TObjId[i] = Object.Instantiate(m_TexId);
             m_TObjId[i].setPriority(cTitlePriority - 25);
             m_TObjId[i].setPosition(cIdPos[i] + ydiff);
             m_TObjId[i].setTexId(i);
         }
-        GameObject go = Object.Instantiate(m_PreInputField) as GameObject;
+        Object.Instantiate(m_PreInputField);
        
         // The name relies on the prefab instantiated just above being called "Canvas".
         // GameObject.Find only sees active objects, so it must run before the SetActive(false) on

@@ -185,7 +185,7 @@ public class flowYakata : MonoBehaviour {
 		m_TObjPageBar.setUpdateEnable( true );
 
 		// Create the coin plate.
-		m_ObjCoinPlate = Instantiate(m_ObjCoinPlate) as CoinPlate;
+		m_ObjCoinPlate = Instantiate(m_ObjCoinPlate);
 		m_ObjCoinPlate.setPriority(748.0f);
 		m_ObjCoinPlate.setPosition(new Vector2(-100.0f, 428.0f));
 		m_ObjCoinPlate.setNumber(Status.getCoin());
@@ -264,7 +264,7 @@ public class flowYakata : MonoBehaviour {
 		float	rRate2 = ( (float)Screen.height / 1136.0f );
 		if (rRate > rRate2) rRate = rRate2;
 		else rRate2 = rRate;
-		m_Effect = Instantiate(m_PreEffect) as prironor.ae.CmtAEController;
+		m_Effect = Instantiate(m_PreEffect);
 		// pos still holds the detail image position (-180, -20), so the effect sits on the item
 		// image.
 		m_Effect.transform.position = new Vector3(pos.x * rRate, pos.y * rRate2, cWinPri - 13.0f);
