@@ -73,7 +73,7 @@ public class Curtain : MonoBehaviour
 					}
 					
 					m_Counter += 1 * frameTime;
-					if (m_Counter >= (float)cMoveCounter) {
+					if (m_Counter >= cMoveCounter) {
 						setStatus (eStatus.eCloseEnd);
 					}
 					break;

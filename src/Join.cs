@@ -261,7 +261,7 @@ public class Join : MonoBehaviour {
 			timerPos.x = -200f;
 			timerPos.y = cTimerPosY + 225f;
 
-			timer = (float)Status.getTime();
+			timer = Status.getTime();
 
 			m_SObjTimer.setPosition(timerPos);
 

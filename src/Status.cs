@@ -1744,7 +1744,7 @@ public class Status
 		//PartnerId, MediaID, SpotID
 		IMobileSdkAdsUnityPlugin.registerInline(cPartnerID, cMediaID, cSpotID[(int)eSpotID.banner]);
 		IMobileSdkAdsUnityPlugin.start(cSpotID[(int)eSpotID.banner]);
-		m_bannerAd = IMobileSdkAdsUnityPlugin.show(cSpotID[(int)eSpotID.banner], (IMobileSdkAdsUnityPlugin.AdType)IMobileSdkAdsUnityPlugin.AdType.banner, (IMobileSdkAdsUnityPlugin.AdAlignPosition)IMobileSdkAdsUnityPlugin.AdAlignPosition.center, (IMobileSdkAdsUnityPlugin.AdValignPosition)IMobileSdkAdsUnityPlugin.AdValignPosition.bottom, true);	//center, bottom
+		m_bannerAd = IMobileSdkAdsUnityPlugin.show(cSpotID[(int)eSpotID.banner], IMobileSdkAdsUnityPlugin.AdType.banner, IMobileSdkAdsUnityPlugin.AdAlignPosition.center, IMobileSdkAdsUnityPlugin.AdValignPosition.bottom, true);	//center, bottom
 		//消す
 		IMobileSdkAdsUnityPlugin.setVisibility(m_bannerAd, false);
 
@@ -1775,7 +1775,7 @@ public class Status
 			iconAdsParams.iconTitleEnable = false;
 			int x = (int)((Screen.width / 2 - cOG3LevelMax) * ratioX);
 			int y = (int)((Screen.height - 75) * ratioY);
-			m_iconAd = IMobileSdkAdsUnityPlugin.show(cSpotID[(int)eSpotID.icon], (IMobileSdkAdsUnityPlugin.AdType)IMobileSdkAdsUnityPlugin.AdType.icon, 85, 500, iconAdsParams);
+			m_iconAd = IMobileSdkAdsUnityPlugin.show(cSpotID[(int)eSpotID.icon], IMobileSdkAdsUnityPlugin.AdType.icon, 85, 500, iconAdsParams);
 			//消す
 			IMobileSdkAdsUnityPlugin.setVisibility(m_iconAd, false);
 		}

@@ -203,11 +203,11 @@ public class flowHelp : MonoBehaviour
 		if(m_ArrowCount < cArrowCount)
 		{
 			// Alpha falls from 1 to 0 over 30 frames, then rises back to 1 at count 60.
-			alpha = (float)(1.0f - ((float)m_ArrowCount / (float)cArrowCount));
+			alpha = 1.0f - ((float)m_ArrowCount / (float)cArrowCount);
 		}
 		else
 		{
-			alpha = (float)(((float)m_ArrowCount - (float)cArrowCount) / (float)cArrowCount);
+			alpha = ((float)m_ArrowCount - (float)cArrowCount) / (float)cArrowCount;
 		}
 		for (int i = 0; i < cArrowNum; i++) 
 		{

@@ -549,7 +549,7 @@ public class flowTitle : MonoBehaviour {
 
                         if (m_TObjDialog[i].isDown())
                         {
-                            m_DialogBtn = (int)i;
+                            m_DialogBtn = i;
                             break;
                         }
                     }
@@ -597,7 +597,7 @@ public class flowTitle : MonoBehaviour {
 
                         if (m_TObjDialog[i].isDown())
                         {
-                            m_DialogBtn = (int)i;
+                            m_DialogBtn = i;
                             break;
                         }
                     }
@@ -648,7 +648,7 @@ public class flowTitle : MonoBehaviour {
                 {
                     if (m_TObjYesNo[i].isDown())
                     {
-                        m_QuitBtn = (int)i;
+                        m_QuitBtn = i;
                         break;
                     }
                 }
@@ -694,7 +694,7 @@ public class flowTitle : MonoBehaviour {
                 {
                     if (m_TObjTrans[i].isDown())
                     {
-                        m_TransBtn = (int)i;
+                        m_TransBtn = i;
                         break;
                     }
                 }

@@ -477,7 +477,7 @@ public class flowYakata : MonoBehaviour {
 
 		//The effect of coin increasing.
 		if (m_Rate > 0.0f) {
-			m_Rate -= (Time.deltaTime / ((float)cRateCount/60.0f));
+			m_Rate -= (Time.deltaTime / (cRateCount/60.0f));
 			if (m_Rate < 0.0f) {
 				m_Rate = 0.0f;
 			}
