@@ -207,10 +207,10 @@ public class flowMenu : MonoBehaviour {
 
         // Spot index 3 is the full-screen ad also shown by the eOsusume button and checked in
         // imobileSdkAdsSpotDidClose.
-        IMobileSdkAdsUnityPlugin.registerFullScreen(Status.cPartnerID, Status.cMediaID, Status.cSpotID[3]);
+        IMobileSdkAdsUnityPlugin.registerFullScreen(Status.cPartnerID, Status.cMediaID, Status.cSpotID[(int)Status.eSpotID.wall]);
 
         // 全面広告SPOTの広告情報を読み込む
-        IMobileSdkAdsUnityPlugin.start(Status.cSpotID[3]);
+        IMobileSdkAdsUnityPlugin.start(Status.cSpotID[(int)Status.eSpotID.wall]);
     }
 
     // Update is called once per frame
@@ -309,7 +309,7 @@ public class flowMenu : MonoBehaviour {
                 break;
 
             case eBtn.eOsusume:
-                IMobileSdkAdsUnityPlugin.show(Status.cSpotID[3]);
+                IMobileSdkAdsUnityPlugin.show(Status.cSpotID[(int)Status.eSpotID.wall]);
                 m_wall = true;
 
 
@@ -369,7 +369,7 @@ public class flowMenu : MonoBehaviour {
     /// opened by eOsusume.
     /// </summary>
     private void imobileSdkAdsSpotDidClose(string spotId){
-        if (spotId == Status.cSpotID[3]) {
+        if (spotId == Status.cSpotID[(int)Status.eSpotID.wall]) {
             m_wall = false;
         }
 

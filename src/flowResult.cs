@@ -576,7 +576,7 @@ public class flowResult : MonoBehaviour
             {
                 checkMessage();
             }
-            IMobileSdkAdsUnityPlugin.show(Status.cSpotID_add[1]);
+            IMobileSdkAdsUnityPlugin.show(Status.cSpotID_add[(int)Status.eAddAd.eEndMovie]);
 
 			break;
 		case ePhase.eEndToGame:
@@ -636,7 +636,7 @@ public class flowResult : MonoBehaviour
 			int achievement = 0;
 			int lv = 0;
 			// Walks 52 entries, adding up how many are open and the sum of their levels.
-			for( int i = 0; i < 52; ++ i ) {
+			for( int i = 0; i < Status.cOG3Num; ++ i ) {
 				if( Status.isOpenOG3( i ) == true ) {
 					++ achievement;
 					lv += Status.getOG3Level( i );

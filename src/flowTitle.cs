@@ -465,8 +465,8 @@ public class flowTitle : MonoBehaviour {
         m_TObjCopyright.setVisible(true);
 
         // 広告
-        IMobileSdkAdsUnityPlugin.registerFullScreen(Status.cPartnerID,Status.cMediaID,Status.cSpotID[3]);
-        IMobileSdkAdsUnityPlugin.start(Status.cSpotID[3]);
+        IMobileSdkAdsUnityPlugin.registerFullScreen(Status.cPartnerID,Status.cMediaID,Status.cSpotID[(int)Status.eSpotID.wall]);
+        IMobileSdkAdsUnityPlugin.start(Status.cSpotID[(int)Status.eSpotID.wall]);
 
 
         return;
@@ -761,10 +761,10 @@ public class flowTitle : MonoBehaviour {
             if (m_TObjToggleBgmBtn.isDown ())
             {
                 // 押されたら値を保存
-                m_BtnDown = 5; //トグルボタンの訳
+                m_BtnDown = (int)eBtn.eToggleBgm; //トグルボタンの訳
             }
         }
-        else if(m_BtnDown==5)
+        else if(m_BtnDown==(int)eBtn.eToggleBgm)
         {
             // ボタンが押されたかをチェック
             if (!m_TObjToggleBgmBtn.isHit())
@@ -823,7 +823,7 @@ public class flowTitle : MonoBehaviour {
 
                 case flowTitle.eBtn.eOsusume:
 
-                    IMobileSdkAdsUnityPlugin.show(Status.cSpotID[3]);
+                    IMobileSdkAdsUnityPlugin.show(Status.cSpotID[(int)Status.eSpotID.wall]);
 
                     // 効果音
                     m_SoundManager.play(Sound.eNo.eDecision);

@@ -58,7 +58,7 @@ public class flowYakata : MonoBehaviour {
 	/// 52 items split into pages of 12 gives ceil(52 / 12) = 5 pages; the last page holds only 4
 	/// items.
 	/// </summary>
-	int m_OG3PageNum = Mathf.CeilToInt (52 / (float)cOG3Num); /// The num of the pages
+	int m_OG3PageNum = Mathf.CeilToInt (Status.cOG3Num / (float)cOG3Num); /// The num of the pages
 
 	int m_MoveID = -1;//touchID
 
@@ -757,7 +757,7 @@ public class flowYakata : MonoBehaviour {
 		int	num = 0;
 		for( int i = 0;i < cOG3Num;i++ ) {
 			sum = m_Page * cOG3Num + i;
-			if (sum >= 52 ) {
+			if (sum >= Status.cOG3Num ) {
 				m_TObjOG3 [i].setVisible (false);
 			} else {
 				m_TObjOG3 [i].setVisible (true);
