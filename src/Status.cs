@@ -1773,7 +1773,7 @@ public class Status
 			IMobileIconParams iconAdsParams = new IMobileIconParams();
 			iconAdsParams.iconNumber = 2;
 			iconAdsParams.iconTitleEnable = false;
-			int x = (int)((Screen.width / 2 - cOG3LevelMax) * ratioX);
+			int x = (int)((Screen.width / 2 - 50) * ratioX);
 			int y = (int)((Screen.height - 75) * ratioY);
 			m_iconAd = IMobileSdkAdsUnityPlugin.show(cSpotID[(int)eSpotID.icon], IMobileSdkAdsUnityPlugin.AdType.icon, 85, 500, iconAdsParams);
 			//消す

@@ -145,7 +145,7 @@ public class flowResult : MonoBehaviour
 		};
 		Vector2[] numofs = new Vector2[cTextNum]{
 			new Vector2( -54.5f, 310f),
-			new Vector2( cLuckyOfsY, 130f),
+			new Vector2( -60f, 130f),
 			new Vector2( -110f, -50f),
 		};
 
@@ -158,7 +158,7 @@ public class flowResult : MonoBehaviour
         // The middle menu button is wide. The side share buttons are 80x80.
         Vector2[] sizeofs = new Vector2[(int)eBtn.eNum]{
 			new Vector2( 80f, 80f ),
-            new Vector2( 350f, cWinTitlePosY),
+            new Vector2( 350f, 100f),
 			new Vector2( 80f, 80f ),
 		};
 

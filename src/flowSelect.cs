@@ -270,9 +270,9 @@ public class flowSelect : MonoBehaviour {
 		m_TObjTitle.setVisible( true );
 		m_TObjBackBtn.setVisible( true );
 
-		// These three derived values match the shop's effect text. cBigOG3Scale is 0.1, so a
+		// These three derived values match the shop's effect text, which takes 0.1 off, so a
 		// pudding value of 1.5 shows 1.4, and a shield value of 1.2 shows 0.8.
-		m_SObjValue[0].setNumber(Status.getItemVal(Status.eItem.ePudding, false) - cBigOG3Scale, true);
+		m_SObjValue[0].setNumber(Status.getItemVal(Status.eItem.ePudding, false) - 0.1f, true);
 		m_SObjValue[1].setNumber(2.0f - Status.getItemVal(Status.eItem.eShield, false), true);
 		m_SObjValue[2].setNumber(2.0f - Status.getItemVal(Status.eItem.eBook, false), true);
 

@@ -8,7 +8,7 @@ public class flowShop : MonoBehaviour {
 	// 定数.
 	private const int	cItemNum = 4;				// アイテム数.
 	private const float cShopPriority = 750.0f;		// ウィンドウのプライオリティ
-	private const int	cCoinCount = ( 81 + 46 );				// 表示しているコインが変化する間隔（ディレイ）.
+	private const int	cCoinCount = 127;				// 表示しているコインが変化する間隔（ディレイ）.
 	private const float	cRateCount = 75.0f;			// コイン数加算時の分解度.
 	private float	m_PerWidth;		// Widthのパーセンテージ
 	private float	m_PerHeight;	// Heightのパーセンテージ

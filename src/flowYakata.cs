@@ -271,7 +271,7 @@ public class flowYakata : MonoBehaviour {
 		m_Effect.transform.localScale = new Vector3(rRate * 0.8f, rRate2 * 0.8f, 1.0f);
 
 		// Create the level text.
-		pos.x = cWinPosY;
+		pos.x = 40.0f;
 		pos.y = 70.0f;
 		m_TObjOG3LevelText = Instantiate( m_TexOG3LevelText );
 		m_TObjOG3LevelText.setPriority( cWinPri - 11.0f );
@@ -312,7 +312,7 @@ public class flowYakata : MonoBehaviour {
 
 		m_TObjOG3BonusText = Instantiate( m_TexOG3BonusText );
 		m_TObjOG3BonusText.setPriority( cWinPri - 11.0f );
-		pos.x = cWinPosY;
+		pos.x = 40.0f;
 		pos.y = 20.0f;
 		m_TObjOG3BonusText.setPosition( pos );
 
