@@ -411,16 +411,16 @@ public class flowSelect : MonoBehaviour {
 		}
 
 		// 所持OG3のカウンタ表示
-		int coniCount = Status.getCoin() - Status.getPayCoin( false );
-		if(coniCount < m_CoinCount){
+		int coinCount = Status.getCoin() - Status.getPayCoin( false );
+		if(coinCount < m_CoinCount){
 			m_CoinCount -= 47;
-			if(coniCount >= m_CoinCount){
-				m_CoinCount = coniCount;
+			if(coinCount >= m_CoinCount){
+				m_CoinCount = coinCount;
 			}
-		} else if(coniCount > m_CoinCount){
+		} else if(coinCount > m_CoinCount){
 			m_CoinCount += 47;
-			if(coniCount <= m_CoinCount){
-				m_CoinCount = coniCount;
+			if(coinCount <= m_CoinCount){
+				m_CoinCount = coinCount;
 			}
 		}
 

@@ -323,7 +323,7 @@ public class flowTitle : MonoBehaviour {
             m_TObjTrans[i].setSize(new Vector2(170, 90));
 
 
-            // The dialog buttons get no position here. openDialogindow places them for each dialog
+            // The dialog buttons get no position here. openDialogWindow places them for each dialog
             // type.
             m_TObjDialog[i] = Object.Instantiate(m_TexYesNo);
             m_TObjDialog[i].setPriority(cTitlePriority - 25);
@@ -618,7 +618,7 @@ public class flowTitle : MonoBehaviour {
                 // YESのとき
                 if (m_DialogBtn == 0)
                 {
-                    openDialogindow(eDlgType.trans);
+                    openDialogWindow(eDlgType.trans);
 
                     // Runs the same decode as the check, but with true, so the transfer is
                     // applied. This happens only after the player said yes on the confirm dialog.
@@ -718,18 +718,18 @@ public class flowTitle : MonoBehaviour {
                     // with true only after the player confirms.
                     if (m_InputField.text.Length < 85)
                     {
-                        openDialogindow(eDlgType.fail);
+                        openDialogWindow(eDlgType.fail);
                     }
                     else if (Status.DecodeID(m_InputField.text, false))
                     {
 
-                        openDialogindow(eDlgType.confirm);
+                        openDialogWindow(eDlgType.confirm);
 
                     }
                     else
                     {
 
-                        openDialogindow(eDlgType.fail);
+                        openDialogWindow(eDlgType.fail);
 
                     }
                 }
@@ -983,7 +983,7 @@ public class flowTitle : MonoBehaviour {
     /*
      * ダイアログウィンドウ起動
      */
-    private void openDialogindow(eDlgType dlgType)
+    private void openDialogWindow(eDlgType dlgType)
     {
         // This hides the input canvas and the transfer buttons, so they cannot take touches behind
         // the dialog.
