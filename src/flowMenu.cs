@@ -229,7 +229,7 @@ public class flowMenu : MonoBehaviour {
             return;
         }
 
-        int IsButton = -1;
+        int btnSel = -1;
 
         // Button numbers are checked first; if the sound toggle is also down in the same frame, it
         // wins because it is tested last.
@@ -252,7 +252,7 @@ public class flowMenu : MonoBehaviour {
             }
             else if (m_TObjToggleBgmBtn.isUp()) {
 
-                IsButton    = m_BtnDown;
+                btnSel    = m_BtnDown;
                 m_BtnDown   = -1;
             }
         }
@@ -262,16 +262,16 @@ public class flowMenu : MonoBehaviour {
             }
             else if (m_TObjBtn[m_BtnDown].isUp()) {
 
-                IsButton    = m_BtnDown;
+                btnSel    = m_BtnDown;
                 m_BtnDown   = -1;
             }
         }
 
 
-        if (IsButton != -1) {
+        if (btnSel != -1) {
             // A button fires at most once per release, since m_BtnDown is reset to -1 when
-            // IsButton is set.
-            switch ((eBtn)IsButton) {
+            // btnSel is set.
+            switch ((eBtn)btnSel) {
             case eBtn.eSelect:
                 m_Next = eNext.eSelect;
                 m_SoundManager.play(Sound.eNo.eDecision);

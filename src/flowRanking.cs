@@ -424,13 +424,13 @@ public class flowRanking : MonoBehaviour {
             }
         }
         else {
-            bool hit = true;
+            bool miss = true;
             for (int loop = 0; loop < Input.touchCount; loop++) {
                 touch = Input.GetTouch(loop);
 
 
                 if (touch.fingerId == m_MoveID) {
-                    hit = false;
+                    miss = false;
 
                     if (touch.phase == TouchPhase.Ended) {
                         // Both directions flip between the only two pages, so direction only
@@ -486,7 +486,7 @@ public class flowRanking : MonoBehaviour {
 
             // The followed finger was not found this frame, so tracking is dropped without a page
             // change.
-            if (hit) {
+            if (miss) {
                 m_MoveID = -1;
             }
         }
@@ -541,14 +541,14 @@ public class flowRanking : MonoBehaviour {
     public void setPage() {
         bool flag;
         bool txtflag;
-        int Touch;
+        int decoId;
         Vector2 pos;
         pos.x = -220.0f;
 
         if (m_Page == 0) {
             flag = true;
             txtflag = false;
-            Touch = 0;
+            decoId = 0;
 
             for (int loop = 0; loop < cRankNum; loop++) {
                 pos.y = +330.0f - loop * 172.0f;
@@ -559,7 +559,7 @@ public class flowRanking : MonoBehaviour {
             flag = false;
             txtflag = true;
             // Page 1 uses deco texture ids 2 and 3; page 0 uses 0 and 1.
-            Touch = 2;
+            decoId = 2;
 
             for(int loop = 0;loop < cRankNum;loop ++) {
                 pos.y = +290.0f - loop  * 231.0f;
@@ -571,7 +571,7 @@ public class flowRanking : MonoBehaviour {
         m_TObjTitle.setTexId(m_Page);
 
         for(int loop = 0;loop < cDecoNum;loop ++) {
-            m_TObjDeco[loop].setTexId(Touch + loop);
+            m_TObjDeco[loop].setTexId(decoId + loop);
         }
 
 

@@ -163,7 +163,7 @@ public class flowResult : MonoBehaviour
 		};
 
         // Digit counts for the stage, touch and clover numbers.
-        int[] DigitOfsBtn = new int[(int)eBtn.eNum]{
+        int[] digitNum = new int[cTextNum]{
             3,
             4,
             7,
@@ -225,7 +225,7 @@ public class flowResult : MonoBehaviour
 
 			m_SObjNumber[i] = Instantiate( m_ObjSkinNumber );
             m_SObjNumber[i].setPriority(cPriority - 1);
-            m_SObjNumber[i].setDigit(DigitOfsBtn[i],false);
+            m_SObjNumber[i].setDigit(digitNum[i],false);
             m_SObjNumber[i].setDigitRight(true);
             m_SObjNumber[i].setPosition( numofs[i] ); 
 		}

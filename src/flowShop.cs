@@ -291,7 +291,7 @@ public class flowShop : MonoBehaviour {
 
 		m_PObjCoin.setNumber( Status.getCoin() );
 		
-		int cap_i = Status.getCoin();
+		int coin = Status.getCoin();
 		for ( int i = 0 ; i < cItemNum ; ++i ) {
 			// A maxed item gets texture 1 and no price. Otherwise, an unaffordable item gets the
 			// fade cover and stops taking input.
@@ -299,7 +299,7 @@ public class flowShop : MonoBehaviour {
 				m_TObjLevelBtn[i].setUpdateEnable(false);
 				m_TObjLevelBtn[i].setTexId(1);
 				m_SObjRequire[i].resetNumber();
-			} else if( cap_i < Status.getItemPrice( ( Status.eItem )( i ) ) ){
+			} else if( coin < Status.getItemPrice( ( Status.eItem )( i ) ) ){
 				m_TObjBtnFade[i].setVisible(true);
 				m_TObjLevelBtn[i].setUpdateEnable(false);
 			}
@@ -429,14 +429,14 @@ public class flowShop : MonoBehaviour {
 		// 必要硬貨数テキスト更新.
 		if ( coinUpdateFlag ) {
 			int	i;
-			int	cap_i = Status.getCoin();
+			int	coin = Status.getCoin();
 			for ( i = 0 ; i < cItemNum ; ++i ) {
 				// This only ever fades or disables buttons. A button disabled here is not
 				// re-enabled within this method.
 				if ( Status.getItemLevel( ( Status.eItem )( i ) ) == Status.cItemLevelMax[i] ) {
 					m_TObjLevelBtn[i].setTexId(1);
 					m_SObjRequire[i].resetNumber();
-				} else if ( cap_i < Status.getItemPrice( ( Status.eItem )( i ) ) ) {
+				} else if ( coin < Status.getItemPrice( ( Status.eItem )( i ) ) ) {
 					m_TObjBtnFade[i].setVisible( true );
 					m_TObjLevelBtn[i].setUpdateEnable(false);
 
