@@ -255,7 +255,7 @@ public class Flow : MonoBehaviour {
     *************************************************/
     void OnApplicationFocus(bool focus)
     {
-        if ((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) && null != m_TObjBG[1] && focus)
+        if ((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) && null != m_TObjBG[(int)eBG.ePause] && focus)
         {
 
         }
@@ -266,7 +266,7 @@ public class Flow : MonoBehaviour {
 	void OnApplicationPause(bool pause)
 	{
         m_Pause = pause;
-		if ((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) && null != m_TObjBG[1] && m_Pause)
+		if ((Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) && null != m_TObjBG[(int)eBG.ePause] && m_Pause)
 		{
             
 		}
