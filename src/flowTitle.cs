@@ -16,8 +16,8 @@ public class flowTitle : MonoBehaviour {
     {
         /// <summary>
         /// The order must match the texture ids of m_TexBtn and the button tables in Awake, since
-        /// index i is used for both. eNum (4) equals cBtnNum. eToggleBgm is 5 rather than 4 because
-        /// Update stores the sound toggle as m_BtnDown = 5, outside the 0..3 range of the main
+        /// index i is used for both. eNum (4) equals cBtnNum. eToggleBgm is 5 rather than 4, so the
+        /// sound toggle that Update stores in m_BtnDown stays outside the 0..3 range of the main
         /// buttons.
         /// </summary>
         eStart = 0,
