@@ -57,9 +57,9 @@ public class Join : MonoBehaviour {
 	/// Ten slots for the lineup: indices 0-4 form the top row and 5-9 the bottom row, both in Awake
 	/// and in setVisible.
 	/// </summary>
-	private Tex[]		m_TObjOG3				= new Tex[Status.cUtageOG3Max];	// おじさん
-	private SkinNumber[] m_TObjOG3No			= new SkinNumber[Status.cUtageOG3Max];	// おじさん
-	private int[]		m_OG3Counter			= new int[Status.cUtageOG3Max];	// おじさん
+	private Tex[]		m_TObjOG3				= new Tex[Status.cOG3UtageMax];	// おじさん
+	private SkinNumber[] m_TObjOG3No			= new SkinNumber[Status.cOG3UtageMax];	// おじさん
+	private int[]		m_OG3Counter			= new int[Status.cOG3UtageMax];	// おじさん
 	private bool		m_TimerEnable;						// タイマー処理フラグ
 	private float		m_Time;								// 時間
 	private bool		m_End;								// ポップアップ終了フラグ
@@ -117,7 +117,7 @@ public class Join : MonoBehaviour {
 		m_TObjResultText.setPositionY(-240f);						// 結果表示文字ポジションセット
 
 		// おじさん
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3[i] = Instantiate(m_TexOG3) as Tex;			// おじさんオブジェクト初期化
 			m_TObjOG3[i].setPriority(96f);							// おじさんプライオリティ
 			m_TObjOG3[i].setSizeScale(0.5f);						// おじさん表示サイズ調整
@@ -134,7 +134,7 @@ public class Join : MonoBehaviour {
 		// おじさん番号
 		pos.x = cWinPosY;
 		pos.y = cOG3PosX;
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3No[i] = Instantiate(m_ObjSkinNumber);			// おじさんオブジェクト初期化
 			m_TObjOG3No[i].setDigit(2);
 			m_TObjOG3No[i].setPriority(95f);							// おじさんプライオリティ
@@ -183,10 +183,10 @@ public class Join : MonoBehaviour {
 
 		m_TObjWindow.term();										// おじさんウィンドウオブジェクト終了処理
 		m_TObjResultText.term();									// 結果表示文字オブジェクト終了処理
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3[i].term();									// おじさんオブジェクト終了処理
 		}
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3No[i].term();									// おじさんオブジェクト終了処理
 		}
 
@@ -207,10 +207,10 @@ public class Join : MonoBehaviour {
 		// Hides results, the lineup and the increment marks between display modes; the window and
 		// timer are left as they are.
 		m_TObjResultText.setVisible(false);							// 結果表示文字オブジェクト表示状態
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3[i].setVisible(false);							// おじさんオブジェクト表示状態
 		}
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			m_TObjOG3No[i].resetNumber();						// おじさんオブジェクト表示状態
 		}
 
@@ -289,7 +289,7 @@ public class Join : MonoBehaviour {
 
 		// Per-slot state machine shared through Status: eMove becomes eMoving on the next frame,
 		// eMoving lasts 45 frames, and eEnd hides the slot every frame.
-		for (i = 0; i < Status.cUtageOG3Max; i++) {
+		for (i = 0; i < Status.cOG3UtageMax; i++) {
 			switch (Status.getOG3Status(i)) {
 				case Status.eOG3Status.eMove:
 					Status.setOG3Status(i, Status.eOG3Status.eMoving);
@@ -334,7 +334,7 @@ public class Join : MonoBehaviour {
 
 		}
 		// Restarts the 45-frame move counters so a new lineup does not inherit old progress.
-		for (int i = 0; i < Status.cUtageOG3Max; i++) {
+		for (int i = 0; i < Status.cOG3UtageMax; i++) {
 			m_OG3Counter[i] = 0;
 		}
 
@@ -389,7 +389,7 @@ public class Join : MonoBehaviour {
 				break;
 
 			case eType.eOG3:
-				for (i = 0; i < Status.cUtageOG3Max; i++) {
+				for (i = 0; i < Status.cOG3UtageMax; i++) {
 					m_TObjOG3[i].setTexId(Status.getUtageOG3(i));
 					// Slots at or above the lineup count are marked eEnd at once, so Update keeps
 					// them hidden.
@@ -484,7 +484,7 @@ public class Join : MonoBehaviour {
 			m_TObjTimerBase.setPriority(86f);
 			m_SObjTimer.setPriority(83f);
 
-			for (i = 0; i < Status.cUtageOG3Max; i++) {
+			for (i = 0; i < Status.cOG3UtageMax; i++) {
 				m_TObjOG3[i].setPriority(96f);
 				m_TObjOG3No[i].setPriority(95f);
 			}
@@ -495,7 +495,7 @@ public class Join : MonoBehaviour {
 			m_TObjTimerBase.setPriority(186f);
 			m_SObjTimer.setPriority(183f);
 
-			for (i = 0; i < Status.cUtageOG3Max; i++) {
+			for (i = 0; i < Status.cOG3UtageMax; i++) {
 				m_TObjOG3[i].setPriority(207f);
 				m_TObjOG3No[i].setPriority(206f);
 			}

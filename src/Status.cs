@@ -32,7 +32,6 @@ public class Status
 	public const int cOG3Num = 52;
 	public const int cOG3GameNum = 40;
 	public const int cOG3UtageMax = 10;
-	public const int cUtageOG3Max = cOG3UtageMax;
 	public const int cUtageMax = 999;
 	public const int cLuckyPoint = 10;
 

@@ -38,13 +38,13 @@ public class flowGame : MonoBehaviour
 	private bool m_Enable;
 	private bool m_Pause;
 
-	private Tex[] m_TObjOG3 = new Tex[Status.cUtageOG3Max];
-	private int[] m_OG3CheckFlag = new int[Status.cUtageOG3Max];
+	private Tex[] m_TObjOG3 = new Tex[Status.cOG3UtageMax];
+	private int[] m_OG3CheckFlag = new int[Status.cOG3UtageMax];
 
 	//送りが動く。
-	private int[] m_OG3MoveCount = new int[Status.cUtageOG3Max];
-	private float[] m_OG3MoveDelta = new float[Status.cUtageOG3Max];
-	private sOG3[] m_OG3Move = new sOG3[Status.cUtageOG3Max];
+	private int[] m_OG3MoveCount = new int[Status.cOG3UtageMax];
+	private float[] m_OG3MoveDelta = new float[Status.cOG3UtageMax];
+	private sOG3[] m_OG3Move = new sOG3[Status.cOG3UtageMax];
 	private struct sOG3
 	{
 		public bool enable;
@@ -55,19 +55,19 @@ public class flowGame : MonoBehaviour
 	//選ばれた送りの点数表示。
 	public SkinNumber m_ObjSKinNumber;
 	public SkinNumber m_ObjRedNumber;
-	private SkinNumber[] m_SObjOG3Point = new SkinNumber[Status.cUtageOG3Max];
+	private SkinNumber[] m_SObjOG3Point = new SkinNumber[Status.cOG3UtageMax];
 	public Tex m_TexMark;
 	public Tex m_TexClover;
-	private Tex[] m_TObjMark = new Tex[Status.cUtageOG3Max];
-	private Tex[] m_TObjClover = new Tex[Status.cUtageOG3Max];
-	private float[] m_OG3PointCounter = new float[Status.cUtageOG3Max];
+	private Tex[] m_TObjMark = new Tex[Status.cOG3UtageMax];
+	private Tex[] m_TObjClover = new Tex[Status.cOG3UtageMax];
+	private float[] m_OG3PointCounter = new float[Status.cOG3UtageMax];
 
 	//正解不正解アニメーション。
 	public Tex m_TexAnswer;
-	private Tex[] m_TObjAnswer = new Tex[Status.cUtageOG3Max];
-	private float[] m_AnswerCount = new float[Status.cUtageOG3Max];
-	private bool[] m_Answer = new bool[Status.cUtageOG3Max];
-	private bool[] m_AnswerRotEnd = new bool[Status.cUtageOG3Max];
+	private Tex[] m_TObjAnswer = new Tex[Status.cOG3UtageMax];
+	private float[] m_AnswerCount = new float[Status.cOG3UtageMax];
+	private bool[] m_Answer = new bool[Status.cOG3UtageMax];
+	private bool[] m_AnswerRotEnd = new bool[Status.cOG3UtageMax];
 
 	//時間演出用。
 	public SmallNumber m_objSmallNumber;
@@ -101,7 +101,7 @@ public class flowGame : MonoBehaviour
 	private Curtain m_Curtain;
 
 	/// <summary>
-	/// Builds every sprite up front, one per slot up to cUtageOG3Max, so later code only toggles
+	/// Builds every sprite up front, one per slot up to cOG3UtageMax, so later code only toggles
 	/// visibility and never instantiates.
 	/// </summary>
 	void Awake()
@@ -119,7 +119,7 @@ public class flowGame : MonoBehaviour
 		m_SubTime = Status.getItemVal(Status.eItem.eShield, !Status.isOption(Status.eOption.eTimeSub));
 
 		//送り生成。
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_TObjOG3[i] = Instantiate(m_TexOG3);
 			m_TObjOG3[i].setTexId(Status.getUtageOG3(i));
@@ -136,7 +136,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//送りの得点表示生成。
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_SObjOG3Point[i] = Instantiate(m_ObjRedNumber);
 			m_SObjOG3Point[i].setDigit(4, false);
@@ -148,7 +148,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//正解不正解アニメーション。
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_TObjAnswer[i] = Instantiate(m_TexAnswer);
 			m_TObjAnswer[i].setSizeScale(1.1f);
@@ -233,12 +233,12 @@ public class flowGame : MonoBehaviour
 	/// </summary>
 	public void term()
 	{
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_TObjOG3[i].term();
 			m_TObjAnswer[i].term();
 		}
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_SObjOG3Point[i].term();
 			m_TObjMark[i].term();
@@ -326,7 +326,7 @@ public class flowGame : MonoBehaviour
 			// this line.
 			Status.subTimer(Time.deltaTime);
 			//OG3の触っているフラグチェック。
-			for (int i = 0; i < Status.cUtageOG3Max; i++) 
+			for (int i = 0; i < Status.cOG3UtageMax; i++) 
 			{
 				// Tap state per piece: -1 means idle and +1 means selected. A press and a release
 				// over the piece both mark it, and sliding off resets it to -1.
@@ -397,7 +397,7 @@ public class flowGame : MonoBehaviour
 								}
 							}
 							miss = false;
-							for (int j = 0; j < Status.cUtageOG3Max; j++) 
+							for (int j = 0; j < Status.cOG3UtageMax; j++) 
 							{
 								// Clearing every flag stops other pieces tapped in the same frame
 								// from counting on a later frame.
@@ -476,7 +476,7 @@ public class flowGame : MonoBehaviour
 				Status.setEnd(Status.eUtageEnd.eMiss);
 
 				//再配置のための準備をする。
-				for (int i = 0; i < Status.cUtageOG3Max; i++)
+				for (int i = 0; i < Status.cOG3UtageMax; i++)
 				{
 					if(Status.getOG3Status(i) == Status.eOG3Status.eNormal)
 					{
@@ -498,7 +498,7 @@ public class flowGame : MonoBehaviour
 			{
 				Status.setEnd(Status.eUtageEnd.eClear);
 				//再配置のための準備をする。
-				for (int i = 0; i < Status.cUtageOG3Max; i++)
+				for (int i = 0; i < Status.cOG3UtageMax; i++)
 				{
 					m_OG3Move[i].enable = true;
 				}
@@ -518,7 +518,7 @@ public class flowGame : MonoBehaviour
 
 	/// <summary>
 	/// Picks non-overlapping random spots by retrying until every slot has one. The loop has no
-	/// retry limit, so the bounds must leave room for cUtageOG3Max pieces spaced cHitArea apart.
+	/// retry limit, so the bounds must leave room for cOG3UtageMax pieces spaced cHitArea apart.
 	/// </summary>
 	private void setOG3Position()
 	{
@@ -527,7 +527,7 @@ public class flowGame : MonoBehaviour
 		Vector2 dst;
 		bool miss;
 
-		for (int i = 0; i < Status.cUtageOG3Max; i++) 
+		for (int i = 0; i < Status.cOG3UtageMax; i++) 
 		{
 			m_OG3CheckFlag[i] = -1;
 		}
@@ -566,7 +566,7 @@ public class flowGame : MonoBehaviour
 
 			counter++;
 
-			if(counter >= Status.cUtageOG3Max)
+			if(counter >= Status.cOG3UtageMax)
 			{
 				break;
 			}
@@ -581,7 +581,7 @@ public class flowGame : MonoBehaviour
 		}
 
 		//移動情報の初期化。
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			m_OG3MoveCount[i] = 0;
 			m_OG3MoveDelta[i] = 0.0f;
@@ -624,15 +624,15 @@ public class flowGame : MonoBehaviour
 	/// </summary>
 	private void sortOG3()
 	{
-		int[] order = new int[Status.cUtageOG3Max];
+		int[] order = new int[Status.cOG3UtageMax];
 		int tmp;
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			order[i] = i;
 		}
-		for (int i = 0; i < (Status.cUtageOG3Max - 1); i++)
+		for (int i = 0; i < (Status.cOG3UtageMax - 1); i++)
 		{
-			for (int j = i + 1; j < Status.cUtageOG3Max; j++)
+			for (int j = i + 1; j < Status.cOG3UtageMax; j++)
 			{
 				if(m_TObjOG3[order[i]].getPosition().y > m_TObjOG3[order[j]].getPosition().y)
 				{
@@ -643,7 +643,7 @@ public class flowGame : MonoBehaviour
 				}
 			}
 		}
-		for (int i = 0; i < Status.cUtageOG3Max; i++)
+		for (int i = 0; i < Status.cOG3UtageMax; i++)
 		{
 			//点数分はしたの送りよりも手前にする。
 			m_TObjOG3[order[i]].setPriority(cOg3Pri + i);
