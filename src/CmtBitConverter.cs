@@ -12,12 +12,12 @@ public class CmtBitConverter
     public static byte[] GetBytes(string str, int length)
     {
         byte[] bytes = new byte[length];
-        for (int extra = 0; extra < length; ++extra)
+        for (int i = 0; i < length; ++i)
         {
-            if (extra >= str.Length)
-                bytes[extra] = BitConverter.GetBytes('\0')[0];
+            if (i >= str.Length)
+                bytes[i] = BitConverter.GetBytes('\0')[0];
             else
-                bytes[extra] = BitConverter.GetBytes(str[extra])[0];
+                bytes[i] = BitConverter.GetBytes(str[i])[0];
         }
         return bytes;
     }
@@ -81,14 +81,14 @@ public class CmtBitConverter
     {
         char[] chars = new char[length];
         int lastIdx = length;
-        for (int extra = 0; extra < length; ++extra)
+        for (int i = 0; i < length; ++i)
         {
-            if (bytes[pos + extra] == BitConverter.GetBytes('\0')[0])
+            if (bytes[pos + i] == BitConverter.GetBytes('\0')[0])
             {
-                lastIdx = extra;
+                lastIdx = i;
                 break;
             }
-            chars[extra] = (char)bytes[pos + extra];
+            chars[i] = (char)bytes[pos + i];
         }
         string result = new string(chars, 0, lastIdx);
         return result;

@@ -38,9 +38,9 @@ public class CmtCSVObject
     /// </summary>
     public CmtCSVEntry GetEntry(string value, string header)
     {
-        for (int extra = 0; extra < m_entry.Count; ++extra)
+        for (int i = 0; i < m_entry.Count; ++i)
         {
-            CmtCSVEntry entry = m_entry[extra];
+            CmtCSVEntry entry = m_entry[i];
             if (value == entry.GetString(header))
                 return entry;
         }

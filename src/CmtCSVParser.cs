@@ -61,23 +61,23 @@ public class CmtCSVParser
 
         // Column 0 holds the marker and is never a header. Brackets and spaces are stripped, so
         // "[hp ]" becomes "hp".
-        for (int extra = 1; extra < headers.Length; ++extra)
+        for (int i = 1; i < headers.Length; ++i)
         {
             // Marker or empty header cells are left unchanged in headers and are skipped when rows
             // are read below.
-            if (headers[extra] == s_dataMarker || headers[extra] == string.Empty)
+            if (headers[i] == s_dataMarker || headers[i] == string.Empty)
                 continue;
             string[] remove = { "[", "]", " " };
-            for (int extra2 = 0; extra2 < remove.Length; ++extra2)
-                headers[extra] = headers[extra].Replace(remove[extra2], string.Empty);
-            string header = headers[extra];
+            for (int j = 0; j < remove.Length; ++j)
+                headers[i] = headers[i].Replace(remove[j], string.Empty);
+            string header = headers[i];
             csvObj.m_header.Add(header);
         }
 
         // 데이터 로드 시작
-        for (int extra = lineStartIdx; extra < lines.Length; ++extra)
+        for (int i = lineStartIdx; i < lines.Length; ++i)
         {
-            string[] datas = lines[extra].Split(s_separators, StringSplitOptions.None);
+            string[] datas = lines[i].Split(s_separators, StringSplitOptions.None);
             // Only rows starting with the marker are data; comment or blank rows are ignored.
             if (datas[0] != s_dataMarker) // 미리지정해둔 Char 가 없으면 패스
                 continue;
@@ -121,9 +121,9 @@ public class CmtCSVParser
     {
         CmtCSVObject csv = Parse(str);
         List<T> info = new List<T>();
-        for (int extra = 0; extra < csv.m_entry.Count; ++extra)
+        for (int i = 0; i < csv.m_entry.Count; ++i)
         {
-            T d = CmtCSVParser.Deserialize<T>(csv.Entry[extra]);
+            T d = CmtCSVParser.Deserialize<T>(csv.Entry[i]);
             info.Add(d);
         }
         return info;
@@ -134,9 +134,9 @@ public class CmtCSVParser
     {
         CmtCSVObject csv = CmtCSVParser.Parse(csvString);
         List<T> info = new List<T>();
-        for (int extra = 0; extra < csv.Entry.Count; ++extra)
+        for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            T d = csv.Entry[extra].GetValue<T>(header);
+            T d = csv.Entry[i].GetValue<T>(header);
             if (d == null)
                 continue;
             info.Add(d);
@@ -152,10 +152,10 @@ public class CmtCSVParser
     {
         Dictionary<int, TValue> dict = new Dictionary<int, TValue>();
         CmtCSVObject csv = CmtCSVParser.Parse(str);
-        for (int extra = 0; extra < csv.Entry.Count; ++extra)
+        for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            TValue d = csv.Entry[extra].Deserialize<TValue>();
-            int key = csv.Entry[extra].GetInt(keyHeader);
+            TValue d = csv.Entry[i].Deserialize<TValue>();
+            int key = csv.Entry[i].GetInt(keyHeader);
             dict.Add(key, d);
         }
 
@@ -165,10 +165,10 @@ public class CmtCSVParser
     {
         Dictionary<T, U> dict = new Dictionary<T, U>();
         CmtCSVObject csv = CmtCSVParser.Parse(str);
-        for (int extra = 0; extra < csv.Entry.Count; ++extra)
+        for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            U d = csv.Entry[extra].Deserialize<U>();
-            T key = csv.Entry[extra].GetValue<T>(keyHeader);
+            U d = csv.Entry[i].Deserialize<U>();
+            T key = csv.Entry[i].GetValue<T>(keyHeader);
             dict.Add(key, d);
         }
 
@@ -180,10 +180,10 @@ public class CmtCSVParser
     {
         Dictionary<int, string> dict = new Dictionary<int, string>();
         CmtCSVObject csv = CmtCSVParser.Parse(csvTxt);
-        for (int extra = 0; extra < csv.Entry.Count; ++extra)
+        for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            string val = csv.Entry[extra].GetString(valHeader);
-            int key = csv.Entry[extra].GetInt(keyHeader);
+            string val = csv.Entry[i].GetString(valHeader);
+            int key = csv.Entry[i].GetInt(keyHeader);
             dict.Add(key, val);
         }
 
@@ -194,10 +194,10 @@ public class CmtCSVParser
     {
         Dictionary<int, T> dict = new Dictionary<int, T>();
         CmtCSVObject csv = CmtCSVParser.Parse(csvTxt);
-        for (int extra = 0; extra < csv.Entry.Count; ++extra)
+        for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            T val = (T)csv.Entry[extra].GetValue<T>(valHeader);
-            int key = csv.Entry[extra].GetInt(keyHeader);
+            T val = (T)csv.Entry[i].GetValue<T>(valHeader);
+            int key = csv.Entry[i].GetInt(keyHeader);
             dict.Add(key, val);
         }
 
@@ -217,18 +217,18 @@ public class CmtCSVParser
 
         T retValue = new T();
 
-        for (int extra = 0; extra < fs_info.Length; ++extra)
+        for (int i = 0; i < fs_info.Length; ++i)
         {
-            FieldInfo field = fs_info[extra];
+            FieldInfo field = fs_info[i];
 
             // Attribute 를 찾는다
             object[] attributes = field.GetCustomAttributes(typeof(CmtCSVHeaderAttribute), true);
             string fieldName = null;
             if (attributes.Length > 0)
             {
-                for (int extra2 = 0; extra2 < attributes.Length; ++extra2)
+                for (int j = 0; j < attributes.Length; ++j)
                 {
-                    CmtCSVHeaderAttribute attr = attributes[extra2] as CmtCSVHeaderAttribute;
+                    CmtCSVHeaderAttribute attr = attributes[j] as CmtCSVHeaderAttribute;
                     fieldName = attr.Header;
                 }
             }
@@ -285,18 +285,18 @@ public class CmtCSVParser
             field.SetValue(retValue, value);
         }
 
-        for (int extra = 0; extra < ps_info.Length; ++extra)
+        for (int i = 0; i < ps_info.Length; ++i)
         {
-            PropertyInfo property = ps_info[extra];
+            PropertyInfo property = ps_info[i];
 
             // Attribute 를 찾는다
             object[] attributes = property.GetCustomAttributes(typeof(CmtCSVHeaderAttribute), true);
             string fieldName = null;
             if (attributes.Length > 0)
             {
-                for (int extra2 = 0; extra2 < attributes.Length; ++extra2)
+                for (int j = 0; j < attributes.Length; ++j)
                 {
-                    CmtCSVHeaderAttribute attr = attributes[extra2] as CmtCSVHeaderAttribute;
+                    CmtCSVHeaderAttribute attr = attributes[j] as CmtCSVHeaderAttribute;
                     fieldName = attr.Header;
                 }
             }
@@ -366,10 +366,10 @@ public class CmtCSVParser
         int valueCnt = 0;
         string[] headers = csvEntry.GetHeaders();
         string[] valueHeaders = new string[headers.Length];
-        for (int extra = 0; extra < headers.Length; ++extra)
+        for (int i = 0; i < headers.Length; ++i)
         {
             string newHeader = key + "_" + valueCnt;
-            if (string.Compare(headers[extra], newHeader) == 0)
+            if (string.Compare(headers[i], newHeader) == 0)
             {
                 valueHeaders[valueCnt] = newHeader;
                 valueCnt++;
@@ -378,9 +378,9 @@ public class CmtCSVParser
         if (valueCnt == 0)
             return null;
         Array retArr = Array.CreateInstance(type.GetElementType(), valueCnt);
-        for (int extra = 0; extra < retArr.Length; ++extra)
+        for (int i = 0; i < retArr.Length; ++i)
         {
-            retArr.SetValue(csvEntry.GetValue(valueHeaders[extra], type.GetElementType()), extra);
+            retArr.SetValue(csvEntry.GetValue(valueHeaders[i], type.GetElementType()), i);
         }
         return retArr;
     }
