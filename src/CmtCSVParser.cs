@@ -196,7 +196,7 @@ public class CmtCSVParser
         CmtCSVObject csv = CmtCSVParser.Parse(csvTxt);
         for (int i = 0; i < csv.Entry.Count; ++i)
         {
-            T val = (T)csv.Entry[i].GetValue<T>(valHeader);
+            T val = csv.Entry[i].GetValue<T>(valHeader);
             int key = csv.Entry[i].GetInt(keyHeader);
             dict.Add(key, val);
         }

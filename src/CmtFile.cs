@@ -111,7 +111,7 @@ public class CmtFile
 		
 		FileStream fs = new FileStream (path, FileMode.Create, FileAccess.Write);
 		
-		fs.Write (bytes, 0, (int)bytes.Length);
+		fs.Write (bytes, 0, bytes.Length);
 		fs.Close ();
 		
 		Debug.Log("Bytes saved : " + filename);
