@@ -290,11 +290,11 @@ public class CmtTrail : MonoBehaviour
 
 	protected void UpdateMesh()
 	{
-		Vector3 vecDir = m_bLineBillboard ? m_camTrans.position : Vector3.zero;
+		Vector3 camPos = m_bLineBillboard ? m_camTrans.position : Vector3.zero;
 
 		float ratio;
 		float widthRatio;
-		float uvRatio;
+		float colorRatio;
 		float ratioFloat;
 		float timeAliveRatio;
 		float width;
@@ -355,9 +355,9 @@ public class CmtTrail : MonoBehaviour
 				ratioFloat = Mathf.Lerp(0, colors.Length - 1, ratio);
 				nColorIdx1 = Mathf.FloorToInt(ratioFloat);
 				nColorIdx2 = Mathf.CeilToInt(ratioFloat);
-				uvRatio = ratioFloat - nColorIdx1;
+				colorRatio = ratioFloat - nColorIdx1;
 				
-				meshColor = CmtColor.Lerp(colors[nColorIdx1], colors[nColorIdx2], uvRatio);
+				meshColor = CmtColor.Lerp(colors[nColorIdx1], colors[nColorIdx2], colorRatio);
 			}
 
 			meshColors[itr2] = meshColor;
@@ -389,7 +389,7 @@ public class CmtTrail : MonoBehaviour
 
 			if(m_bLineBillboard)
 			{
-				vDir = vecDir - vec;
+				vDir = camPos - vec;
 
 				if(i > 0)
 				{
