@@ -212,7 +212,7 @@ public class CmtObjectPool
         GameObject newinst;
         for (int i = 0; i < count; i++)
         {
-            newinst = GameObject.Instantiate(obj) as GameObject;
+            newinst = GameObject.Instantiate(obj);
             m_listObj.Add(newinst);
             newinst.SetActive(false);
             m_bFree.Add(true);
