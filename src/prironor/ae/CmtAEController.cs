@@ -451,7 +451,7 @@ namespace prironor.ae
 			int start = 0;
 			if( m_frameStart > 0 )
 			{
-				start = (int)m_frameStart;
+				start = m_frameStart;
 			}
 
 			Play( m_bLoop, start, Mathf.Abs(m_timeScale));
