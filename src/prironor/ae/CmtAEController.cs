@@ -357,12 +357,12 @@ namespace prironor.ae
                     // frame 60.
                     m_playbackPos = m_playbackStart + (m_timeElapsed * m_timeScale * m_frameRate);
 				}
-                float duration = 0;
+                float restartPos = 0;
                 if (m_AEData.frameNum > 1)
                 {
                     // Overshoot past the last frame, used as the loop restart position; with 31
                     // frames, position 32.5 gives 2.5.
-                    duration = m_playbackPos % (m_AEData.frameNum-1);
+                    restartPos = m_playbackPos % (m_AEData.frameNum-1);
                 }
 
                 // Reverse play ends at frame 0; forward play ends at the last frame or at
@@ -370,7 +370,7 @@ namespace prironor.ae
                 if ( m_playbackPos <= 0 && m_timeScale < 0 )
                 {
                     // A reverse loop restarts at the last frame, less its overshoot past frame 0.
-                    duration += m_AEData.frameNum - 1;
+                    restartPos += m_AEData.frameNum - 1;
                     m_playbackPos = 0;
                     bReset = true;
                 }
@@ -386,7 +386,7 @@ namespace prironor.ae
 					if( m_frameEnd > 0 && m_playbackPos >= m_frameEnd )
 					{
 						// A loop over given frames restarts at the start frame plus the overshoot.
-						duration = m_frameStart + m_playbackPos - m_frameEnd;
+						restartPos = m_frameStart + m_playbackPos - m_frameEnd;
 						m_playbackPos = m_frameEnd;
 						bReset = true;
 					}
@@ -402,7 +402,7 @@ namespace prironor.ae
                     {
                         // Looping restarts from the overshoot, so a forward loop resumes at the
                         // wrapped frame rather than snapping to zero.
-                        Play(m_bLoop, duration, m_timeScale );
+                        Play(m_bLoop, restartPos, m_timeScale );
                     }
                     else
                     {
