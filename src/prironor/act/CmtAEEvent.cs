@@ -1,5 +1,5 @@
 /// <summary>
-/// mt.act.CmtActionEvent AEController class
+/// prironor.act.CmtActionEvent AEController class
 /// </summary>
 namespace prironor.act{
 	/// <summary>

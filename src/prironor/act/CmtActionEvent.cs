@@ -52,7 +52,7 @@ namespace prironor.act{
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether this <see cref="mt.act.CmtActionEvent"/> is end.
+		/// Gets a value indicating whether this <see cref="prironor.act.CmtActionEvent"/> is end.
 		/// </summary>
 		/// <value><c>true</c> if is end; otherwise, <c>false</c>.</value>
 		public bool IsEnd
@@ -61,7 +61,7 @@ namespace prironor.act{
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether this <see cref="mt.act.CmtActionEvent"/> is started.
+		/// Gets a value indicating whether this <see cref="prironor.act.CmtActionEvent"/> is started.
 		/// </summary>
 		/// <value><c>true</c> if is started; otherwise, <c>false</c>.</value>
 		public bool IsStarted
