@@ -147,20 +147,20 @@ namespace prironor.ui
 
         public CmtUIState GetState(int id)
         {
-            for (int extra = 0; extra < m_stateList.Count; ++extra)
+            for (int i = 0; i < m_stateList.Count; ++i)
             {
-                if (m_stateList[extra].Id == id)
-                    return m_stateList[extra];
+                if (m_stateList[i].Id == id)
+                    return m_stateList[i];
             }
             return null;
         }
 
         public int GetStateIndex(int id)
         {
-            for (int extra = 0; extra < m_stateList.Count; ++extra)
+            for (int i = 0; i < m_stateList.Count; ++i)
             {
-                if (m_stateList[extra].Id == id)
-                    return extra;
+                if (m_stateList[i].Id == id)
+                    return i;
             }
             return -1;
         }
@@ -170,10 +170,10 @@ namespace prironor.ui
         /// </summary>
         public CmtUIState GetState(string name)
         {
-            for (int extra = 0; extra < m_stateList.Count; ++extra)
+            for (int i = 0; i < m_stateList.Count; ++i)
             {
-                if (string.Compare(m_stateList[extra].Name, name) == 0)
-                    return m_stateList[extra];
+                if (string.Compare(m_stateList[i].Name, name) == 0)
+                    return m_stateList[i];
             }
             return null;
         }
@@ -235,11 +235,11 @@ namespace prironor.ui
         {
             if (m_currentState != null)
             {
-                for (int extra = 0; extra < m_currentState.Transitions.Count; ++extra)
+                for (int i = 0; i < m_currentState.Transitions.Count; ++i)
                 {
-                    if (m_currentState.Transitions[extra].CheckConditions(m_currentState, this))
+                    if (m_currentState.Transitions[i].CheckConditions(m_currentState, this))
                     {
-                        return GetState(m_currentState.Transitions[extra].TargetStateId);
+                        return GetState(m_currentState.Transitions[i].TargetStateId);
                     }
                 }
             }
