@@ -104,9 +104,7 @@ namespace prironor.ui
         {
             // The new channel is not put into m_channels. Add it through Channels for it to be
             // used.
-            CmtUIColorChannel c = new CmtUIColorChannel();
-
-            return c;
+            return new CmtUIColorChannel();
         }
 
         public CmtUIColorChannel GetChannel(int idx)
