@@ -166,7 +166,7 @@ namespace prironor.ui
 		{
 			return m_zoomSmooth / m_hitBox.size.magnitude;
 		}
-        //vecPos´Â world to relative·Î convert ÇÑ °ÍÀÓ
+        //vecPos는 world to relative로 convert 한 것임
 		public override void OnTouchDown(UITouch touch,Vector3 vecPosRel)
 		{
 			m_multiInputPos[touch.fingerId] = vecPosRel;
