@@ -89,7 +89,6 @@ public class Status
 	private const int cDeffOptionSound = 1;
 	private const int cDefItemLevel = 0;
 	private const int cDefOG3Level = 0;
-	private const int cOG3LevelMax = 50;
 	private const int cDefOG3Open = 0;
 	private const int cDefAchivementOpen = 0;
 	private const int cDefAchivementEnable = 0;

@@ -96,7 +96,6 @@ public class flowResult : MonoBehaviour
 	const float cRateCount = 60f;
 	const float cPriority = 90f;
 
-	const float cLuckyOfsY = -60f;
 
 	Vector2 m_OG3Position;
 
@@ -121,7 +120,6 @@ public class flowResult : MonoBehaviour
     public Tex m_TexWinTitle;
     Tex m_TObjWinTitle;
 
-    const float cWinTitlePosY = 100f;
     int m_CloseCnt;
     const int cCloseCount = 10;
 

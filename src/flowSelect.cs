@@ -14,7 +14,6 @@ public class flowSelect : MonoBehaviour {
 	private const int	cItemNum = 4;				// アイテム数.
 	private const float	cWinPri = 750.0f;			// 選択ウィンドウのプライオリティ.
 	private const float	cDefOG3Scale = 0.6f;		// 通常硬貨の拡縮サイズ.
-	private const float	cBigOG3Scale = 0.1f;		// 大きい硬貨の拡縮サイズ.
 	private const float	cOKBtnPosY = 90.0f;				// OKボタンのY座標.
 
 	// Publicメンバ変数.

@@ -20,7 +20,6 @@ public class flowYakata : MonoBehaviour {
 	};
 	const float cWinPri = 750.0f; /// Priority for the page windows
 	const float cRateCount = 75.0f;
-	const float cWinPosY = 40.0f; /// Y position for the page windows
 	const float cWinTitlePosY = 430.0f; /// Y position for the titles
 	const int cOG3Num = 12; /// OG3 num on the page
 	bool	m_Enable;			///< If it is true update is enable
